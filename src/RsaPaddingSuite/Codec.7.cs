@@ -1,0 +1,765 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace RsaPaddingSuite
+{
+	internal sealed partial class Codec
+	{
+		/// <summary>
+		/// This holds two delegates and a module handle. The delegates must stay referenced for as
+		/// long as native code may call them.
+		/// </summary>
+		private struct NativeCallRecord
+		{
+			public Codec.HandleProviderCallback HandleProvider;
+
+			public Codec.CallTableCallback CallTable;
+
+			public IntPtr ModuleHandle;
+		}
+
+		[StructLayout(LayoutKind.Sequential)]
+		internal struct NativeHandleRecord
+		{
+			public IntPtr Handle;
+
+			public Codec.FixedString16 Name;
+
+			public Codec.FixedString16 Path;
+
+			public int Flags;
+		}
+
+		internal struct FixedString16
+		{
+			/// <summary>
+			/// ByValTStr truncates a longer value to fit 16 characters, including the terminator.
+			/// </summary>
+			[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]
+			public string Value;
+		}
+
+		/// <summary>
+		/// Strings are marshalled as UTF-16 inline buffers of fixed size: 260 and 132 characters,
+		/// each including the terminator.
+		/// </summary>
+		[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+		internal struct NativeEntryRecord
+		{
+			public IntPtr Size;
+
+			public int Id;
+
+			[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+			public string FileName;
+
+			[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 132)]
+			public string ShortName;
+
+			public uint Attributes;
+
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+			public byte[] Tag;
+
+			public int Depth;
+
+			public uint LowPart;
+
+			public uint HighPart;
+
+			public IntPtr Cookie;
+
+			public Codec.NativeHandleRecord Primary;
+
+			public Codec.NativeHandleRecord Secondary;
+
+			public Codec.NativeHandleRecord Tertiary;
+
+			[MarshalAs(UnmanagedType.Bool)]
+			public bool IsFlagged;
+
+			public Codec.NativeHandleRecord Quaternary;
+
+			public Codec.NativeHandleRecord Quinary;
+
+			public int Left;
+
+			public int Right;
+		}
+
+		/// <summary>
+		/// With Pack = 1 there is no padding between fields. CharSet.Ansi marshals each char as a
+		/// single byte, so the native layout is smaller than the managed one.
+		/// </summary>
+		[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi, Pack = 1)]
+		private struct NativeFlagsRecord
+		{
+			public uint Code;
+
+			public uint Flags;
+
+			public char Symbol;
+
+			public char Marker;
+
+			public byte Kind;
+
+			public byte Tier;
+
+			public uint Offset;
+
+			public uint Length;
+
+			public uint Checksum;
+
+			public uint Stamp;
+
+			public Codec.ExtentRecord Extent;
+
+			public uint Capacity;
+
+			public IntPtr Pointer;
+		}
+
+		internal sealed partial class LicenseInfo
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public void LoadSettings(Codec.HardwareInfo e)
+			{
+				// When this check is true, nothing is read and every field keeps its previous
+				// value.
+				if (ResourceStrings.StringLookup.IsSuppressed(268))
+				{
+					return;
+				}
+				Codec.HardwareEntry entry = e.GetRoot().SelectEntry(ResourceStrings.StringLookup.GetString(29712));
+				try
+				{
+					// The flag is parsed only when one lookup is non-null and another is
+					// non-empty. A value that is not "True" or "False" (any case) makes bool.Parse
+					// throw, and the catch turns that into false.
+					if (entry.GetValue(ResourceStrings.StringLookup.GetString(29748)) != null && entry.GetValue(ResourceStrings.StringLookup.GetString(29790)).Length > 0)
+					{
+						this.IsPaused = bool.Parse(entry.GetValue(ResourceStrings.StringLookup.GetString(29832)));
+					}
+				}
+				catch
+				{
+					this.IsPaused = false;
+				}
+				try
+				{
+					if (entry.GetValue(ResourceStrings.StringLookup.GetString(29874)) != null)
+					{
+						// The stored value is read as fixed-width digits: characters 0-3 are the
+						// year, 4-5 the month and 6-7 the day, so "YYYYMMDD" gives three integers.
+						// A value shorter than 8 characters, non-digits or an impossible date
+						// throws and leaves IssueDate unchanged.
+						string s = entry.GetValue(ResourceStrings.StringLookup.GetString(29934)).Substring(0, 4);
+						string s2 = entry.GetValue(ResourceStrings.StringLookup.GetString(29994)).Substring(4, 2);
+						string s3 = entry.GetValue(ResourceStrings.StringLookup.GetString(30054)).Substring(6, 2);
+						this.IssueDate = new DateTime(Convert.ToInt32(s), Convert.ToInt32(s2), Convert.ToInt32(s3));
+					}
+				}
+				catch
+				{
+				}
+				// This call is outside any try, so an exception here leaves LoadSettings with only
+				// the fields above it updated.
+				this.Key.SetValue(entry.GetValue(ResourceStrings.StringLookup.GetString(30114)));
+				try
+				{
+					// Each block below follows one pattern: a missing value and an unparsable
+					// value both fall back to the same default. The defaults differ per field
+					// (false for some flags, true for others).
+					if (entry.GetValue(ResourceStrings.StringLookup.GetString(30136)) != null)
+					{
+						this.IsBlocked = bool.Parse(entry.GetValue(ResourceStrings.StringLookup.GetString(30186)));
+					}
+					else
+					{
+						this.IsBlocked = false;
+					}
+				}
+				catch
+				{
+					this.IsBlocked = false;
+				}
+				try
+				{
+					if (entry.GetValue(ResourceStrings.StringLookup.GetString(30236)) != null)
+					{
+						this.IsRegistered = bool.Parse(entry.GetValue(ResourceStrings.StringLookup.GetString(30274)));
+					}
+					else
+					{
+						this.IsRegistered = false;
+					}
+				}
+				catch
+				{
+					this.IsRegistered = false;
+				}
+				try
+				{
+					if (entry.GetValue(ResourceStrings.StringLookup.GetString(30312)) != null)
+					{
+						this.IsTrialAllowed = bool.Parse(entry.GetValue(ResourceStrings.StringLookup.GetString(30350)));
+					}
+					else
+					{
+						this.IsTrialAllowed = true;
+					}
+				}
+				catch
+				{
+					this.IsTrialAllowed = true;
+				}
+				try
+				{
+					if (entry.GetValue(ResourceStrings.StringLookup.GetString(30388)) != null)
+					{
+						this.IsActivationAllowed = bool.Parse(entry.GetValue(ResourceStrings.StringLookup.GetString(30430)));
+					}
+					else
+					{
+						this.IsActivationAllowed = true;
+					}
+				}
+				catch
+				{
+					this.IsActivationAllowed = true;
+				}
+				try
+				{
+					if (entry.GetValue(ResourceStrings.StringLookup.GetString(30472)) != null)
+					{
+						this.ShowReminder = bool.Parse(entry.GetValue(ResourceStrings.StringLookup.GetString(30510)));
+					}
+					else
+					{
+						this.ShowReminder = true;
+					}
+				}
+				catch
+				{
+					this.ShowReminder = true;
+				}
+				try
+				{
+					if (entry.GetValue(ResourceStrings.StringLookup.GetString(30548)) != null)
+					{
+						this.IsTrial = bool.Parse(entry.GetValue(ResourceStrings.StringLookup.GetString(30602)));
+					}
+					else
+					{
+						this.IsTrial = false;
+					}
+				}
+				catch
+				{
+					this.IsTrial = false;
+				}
+				try
+				{
+					if (entry.GetValue(ResourceStrings.StringLookup.GetString(30656)) != null)
+					{
+						// Enum.Parse is case-sensitive here and also accepts a numeric string.
+						// That number is not checked against the defined members.
+						this.Mode = (LicenseTypes.LicenseMode)Enum.Parse(typeof(LicenseTypes.LicenseMode), entry.GetValue(ResourceStrings.StringLookup.GetString(30706)));
+					}
+					else
+					{
+						this.Mode = LicenseTypes.LicenseMode.Trial_Days;
+					}
+				}
+				catch
+				{
+					this.Mode = LicenseTypes.LicenseMode.Trial_Days;
+				}
+				try
+				{
+					if (entry.GetValue(ResourceStrings.StringLookup.GetString(30756)) != null)
+					{
+						this.Level = Convert.ToInt32(entry.GetValue(ResourceStrings.StringLookup.GetString(30806)));
+					}
+					else
+					{
+						this.Level = 1;
+					}
+				}
+				catch
+				{
+					this.Level = 1;
+				}
+				try
+				{
+					if (entry.GetValue(ResourceStrings.StringLookup.GetString(30856)) != null)
+					{
+						this.IsOffline = bool.Parse(entry.GetValue(ResourceStrings.StringLookup.GetString(30918)));
+					}
+					else
+					{
+						this.IsOffline = false;
+					}
+				}
+				catch
+				{
+					this.IsOffline = false;
+				}
+				try
+				{
+					if (entry.GetValue(ResourceStrings.StringLookup.GetString(30980)) != null)
+					{
+						this.UseDefaultKey = bool.Parse(entry.GetValue(ResourceStrings.StringLookup.GetString(31052)));
+					}
+					else
+					{
+						this.UseDefaultKey = true;
+					}
+				}
+				catch
+				{
+					this.UseDefaultKey = true;
+				}
+				// This depends on UseDefaultKey being set by the block above. The Base64 decode is
+				// not inside a try, so a missing or malformed value ends LoadSettings early and
+				// the fields below are not read.
+				if (!this.UseDefaultKey)
+				{
+					this.KeyBytes = Convert.FromBase64String(entry.GetValue(ResourceStrings.StringLookup.GetString(31124)));
+				}
+				else
+				{
+					this.KeyBytes = new Codec.LicenseKey().GetDefaultKeyBytes();
+				}
+				try
+				{
+					if (entry.GetValue(ResourceStrings.StringLookup.GetString(31172)) != null)
+					{
+						this.IsLocked = bool.Parse(entry.GetValue(ResourceStrings.StringLookup.GetString(31252)));
+					}
+					else
+					{
+						this.IsLocked = false;
+					}
+				}
+				catch
+				{
+					this.IsLocked = false;
+				}
+				try
+				{
+					if (entry.GetValue(ResourceStrings.StringLookup.GetString(31332)) != null)
+					{
+						// Convert.ToInt32 of a null string returns 0, but null is already routed
+						// to the default of 1. Text that is not a number also falls back to 1.
+						this.MaxRuns = Convert.ToInt32(entry.GetValue(ResourceStrings.StringLookup.GetString(31380)));
+					}
+					else
+					{
+						this.MaxRuns = 1;
+					}
+				}
+				catch
+				{
+					this.MaxRuns = 1;
+				}
+				try
+				{
+					if (entry.GetValue(ResourceStrings.StringLookup.GetString(31428)) != null)
+					{
+						this.GraceDays = Convert.ToInt32(entry.GetValue(ResourceStrings.StringLookup.GetString(31486)));
+					}
+					else
+					{
+						this.GraceDays = 5;
+					}
+				}
+				catch
+				{
+					this.GraceDays = 5;
+				}
+				try
+				{
+					this.Message = entry.GetValue(ResourceStrings.StringLookup.GetString(31544));
+				}
+				catch
+				{
+					this.Message = "";
+				}
+				try
+				{
+					// Document is cleared first, so any failure while decoding leaves it null
+					// rather than stale.
+					this.Document = null;
+					if (entry.GetValue(ResourceStrings.StringLookup.GetString(31588)) != null)
+					{
+						string text = entry.GetValue(ResourceStrings.StringLookup.GetString(31628));
+						// Every byte is three decimal digits, so "072101" becomes { 72, 101 }.
+						// Integer division drops a trailing group shorter than three characters,
+						// and a group above 255 makes Convert.ToByte throw.
+						byte[] array = new byte[text.Length / 3];
+						for (int i = 0; i < array.Length; i++)
+						{
+							string s4 = text.Substring(i * 3, 3);
+							array[i] = Convert.ToByte(s4);
+						}
+						MemoryStream memoryStream = new MemoryStream();
+						memoryStream.Write(array, 0, array.Length);
+						// The stream is rewound so HardwareInfo reads from the first byte written.
+						memoryStream.Position = 0L;
+						this.Document = new Codec.HardwareInfo(memoryStream);
+					}
+				}
+				catch
+				{
+				}
+				try
+				{
+					// Properties is cleared even if the value below is missing. A null value then
+					// throws on Split, and Properties stays empty.
+					this.Properties.Clear();
+					// The value holds '|'-separated pairs laid out as key, value, key, value. An
+					// odd final element has no partner and is ignored.
+					string[] array2 = entry.GetValue(ResourceStrings.StringLookup.GetString(31668)).Split(new char[]
+					{
+						'|'
+					});
+					for (int i = 0; i < array2.Length / 2; i++)
+					{
+						// The Replace pairs turn escaped sequences back into their literal text in
+						// both key and value. A duplicate key makes Hashtable.Add throw, which
+						// stops at that pair and keeps the pairs added before it.
+						this.Properties.Add(array2[i * 2].Replace(ResourceStrings.StringLookup.GetString(31726), ResourceStrings.StringLookup.GetString(31742)).Replace(ResourceStrings.StringLookup.GetString(31748), ResourceStrings.StringLookup.GetString(31764)), array2[i * 2 + 1].Replace(ResourceStrings.StringLookup.GetString(31770), ResourceStrings.StringLookup.GetString(31786)).Replace(ResourceStrings.StringLookup.GetString(31792), ResourceStrings.StringLookup.GetString(31808)));
+					}
+				}
+				catch
+				{
+				}
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public void LoadFromBytes(byte[] e)
+			{
+				MemoryStream memoryStream = new MemoryStream();
+				memoryStream.Write(e, 0, e.Length);
+				Codec codec = new Codec();
+				// Decode reads the encoded bytes written above. Its output is copied into a second
+				// stream and rewound before being parsed as a document.
+				byte[] array = codec.Decode(memoryStream, true);
+				MemoryStream memoryStream2 = new MemoryStream(array.Length);
+				memoryStream2.Position = 0L;
+				memoryStream2.Write(array, 0, array.Length);
+				memoryStream2.Position = 0L;
+				Codec.HardwareInfo document = new Codec.HardwareInfo(memoryStream2);
+				memoryStream2.Close();
+				// ApplyDocument sets fields from the decoded document. Unlike LoadFromFile, stored
+				// paths are not resolved here, because there is no file location to resolve
+				// against.
+				this.ApplyDocument(document);
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public void LoadFromFile(string e)
+			{
+				if (ResourceStrings.StringLookup.IsSuppressed(272))
+				{
+					FileStream fileStream = new FileStream(e, FileMode.Open, FileAccess.Read);
+					fileStream.Position = 0L;
+					byte[] array = new byte[fileStream.Length];
+					fileStream.Read(array, 0, array.Length);
+					fileStream.Close();
+					byte[] buffer = array;
+					MemoryStream memoryStream = new MemoryStream();
+					memoryStream.Write(buffer, 0, buffer.Length);
+					Codec codec = new Codec();
+					byte[] array2 = codec.Decode(memoryStream, true);
+					MemoryStream memoryStream2 = new MemoryStream(array2.Length);
+					memoryStream2.Position = 0L;
+					memoryStream2.Write(array2, 0, array2.Length);
+					memoryStream2.Position = 0L;
+					Codec.HardwareInfo document = new Codec.HardwareInfo(memoryStream2);
+					memoryStream2.Close();
+					this.ApplyDocument(document);
+					// Paths are resolved against the licence file's location only after
+					// ApplyDocument has filled them. Empty paths are left as they are. A null path
+					// throws on Length.
+					if (this.ApplicationPath.Length > 0)
+					{
+						this.ApplicationPath = this.ResolvePath(e, this.ApplicationPath);
+					}
+					if (this.DataPath.Length > 0)
+					{
+						this.DataPath = this.ResolvePath(e, this.DataPath);
+					}
+					if (this.ConfigPath.Length > 0)
+					{
+						this.ConfigPath = this.ResolvePath(e, this.ConfigPath);
+					}
+					if (this.LogPath.Length > 0)
+					{
+						this.LogPath = this.ResolvePath(e, this.LogPath);
+					}
+					if (this.BackupPath.Length > 0)
+					{
+						this.BackupPath = this.ResolvePath(e, this.BackupPath);
+					}
+					if (this.TempPath.Length > 0)
+					{
+						this.TempPath = this.ResolvePath(e, this.TempPath);
+					}
+				}
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public void LoadFromBuffer(byte[] e)
+			{
+				if (ResourceStrings.StringLookup.IsSuppressed(276))
+				{
+					return;
+				}
+				byte[] buffer = e;
+				MemoryStream memoryStream = new MemoryStream();
+				memoryStream.Write(buffer, 0, buffer.Length);
+				Codec codec = new Codec();
+				byte[] array = codec.Decode(memoryStream, true);
+				MemoryStream memoryStream2 = new MemoryStream(array.Length);
+				memoryStream2.Position = 0L;
+				memoryStream2.Write(array, 0, array.Length);
+				memoryStream2.Position = 0L;
+				Codec.HardwareInfo e2 = new Codec.HardwareInfo(memoryStream2);
+				memoryStream2.Close();
+				this.ApplyDocument(e2);
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public void ReadLicense(byte[] e, bool o, Codec.LicenseInfo s)
+			{
+				// All reading happens only when this check is true. Otherwise the call changes
+				// nothing, IsProtected included.
+				if (ResourceStrings.StringLookup.IsSuppressed(280))
+				{
+					// In protected mode the outer document wraps a payload and its signature. Only
+					// a payload that verifies against s's key is read.
+					if (o)
+					{
+						MemoryStream memoryStream = new MemoryStream();
+						memoryStream.Write(e, 0, e.Length);
+						Codec codec = new Codec();
+						byte[] array = codec.Decode(memoryStream, true);
+						MemoryStream memoryStream2 = new MemoryStream(array.Length);
+						memoryStream2.Position = 0L;
+						memoryStream2.Write(array, 0, array.Length);
+						memoryStream2.Position = 0L;
+						Codec.HardwareInfo document = new Codec.HardwareInfo(memoryStream2);
+						memoryStream2.Close();
+						Codec.HardwareEntry entry = document.GetRoot().SelectEntry(ResourceStrings.StringLookup.GetString(31814));
+						// Both the payload and the signature are stored as Base64. A missing value
+						// throws, and the caller's catch resets the key.
+						byte[] array2 = Convert.FromBase64String(entry.GetValue(ResourceStrings.StringLookup.GetString(31862)));
+						byte[] array3 = Convert.FromBase64String(entry.GetValue(ResourceStrings.StringLookup.GetString(31892)));
+						if (Codec.LicenseKey.Verify(s.Key.GetItems(), array2, array3))
+						{
+							// The verified payload is read again with o set to false, so the inner
+							// call goes straight to LoadSettings and cannot recurse a second time.
+							this.ReadLicense(array2, false, s);
+						}
+						else
+						{
+							// On a failed check the existing key's items are cleared before the
+							// key is replaced, so a caller that still holds the old key sees it
+							// emptied too.
+							if (this.Key != null && this.Key.GetItems() != null)
+							{
+								this.Key.GetItems().Clear();
+							}
+							this.Key = new Codec.LicenseKey();
+						}
+						// This runs after the inner call has set IsProtected to false, so
+						// IsProtected ends up true whether or not the signature matched.
+						this.IsProtected = o;
+						return;
+					}
+					MemoryStream memoryStream3 = new MemoryStream();
+					memoryStream3.Write(e, 0, e.Length);
+					Codec codec2 = new Codec();
+					byte[] array4 = codec2.Decode(memoryStream3, true);
+					MemoryStream memoryStream4 = new MemoryStream(array4.Length);
+					memoryStream4.Position = 0L;
+					memoryStream4.Write(array4, 0, array4.Length);
+					memoryStream4.Position = 0L;
+					Codec.HardwareInfo document2 = new Codec.HardwareInfo(memoryStream4);
+					memoryStream4.Close();
+					this.LoadSettings(document2);
+					this.IsProtected = o;
+				}
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public Codec.HardwareInfo DecodeDocument(byte[] e)
+			{
+				MemoryStream memoryStream = new MemoryStream();
+				memoryStream.Write(e, 0, e.Length);
+				Codec codec = new Codec();
+				byte[] array = codec.Decode(memoryStream, true);
+				MemoryStream memoryStream2 = new MemoryStream(array.Length);
+				memoryStream2.Position = 0L;
+				memoryStream2.Write(array, 0, array.Length);
+				memoryStream2.Position = 0L;
+				Codec.HardwareInfo result = new Codec.HardwareInfo(memoryStream2);
+				// The returned document is built from the stream, and the stream is deliberately
+				// left open here.
+				return result;
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public void ReadLicenseFile(string e, bool o, Codec.LicenseInfo s)
+			{
+				try
+				{
+					FileStream fileStream = new FileStream(e, FileMode.Open, FileAccess.Read);
+					fileStream.Position = 0L;
+					byte[] array = new byte[fileStream.Length];
+					fileStream.Read(array, 0, array.Length);
+					fileStream.Close();
+					this.ReadLicense(array, o, s);
+				}
+				catch
+				{
+					// Any failure, from opening the file through verifying the signature, leaves
+					// an empty key. Fields that LoadSettings had already set stay as they were.
+					if (this.Key != null && this.Key.GetItems() != null)
+					{
+						this.Key.GetItems().Clear();
+					}
+					this.Key = new Codec.LicenseKey();
+				}
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public void TryReadLicense(byte[] e, bool o, Codec.LicenseInfo s)
+			{
+				try
+				{
+					this.ReadLicense(e, o, s);
+				}
+				catch
+				{
+					// Same reset as in ReadLicenseFile, for a caller that already holds the bytes
+					// in memory.
+					if (this.Key != null && this.Key.GetItems() != null)
+					{
+						this.Key.GetItems().Clear();
+					}
+					this.Key = new Codec.LicenseKey();
+				}
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public Codec.HardwareInfo OpenDocument(string e)
+			{
+				FileStream fileStream = new FileStream(e, FileMode.Open, FileAccess.Read);
+				fileStream.Position = 0L;
+				byte[] array = new byte[fileStream.Length];
+				fileStream.Read(array, 0, array.Length);
+				fileStream.Close();
+				return this.DecodeDocument(array);
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public void InitFromPath(string e)
+			{
+				if (ResourceStrings.StringLookup.IsSuppressed(284))
+				{
+					return;
+				}
+				// Here the path is passed straight to HardwareInfo with no Decode step, so the
+				// file is expected to be unencoded. The same path is then used as the base for
+				// resolving the stored paths.
+				this.ApplyDocument(new Codec.HardwareInfo(e));
+				if (this.ApplicationPath.Length > 0)
+				{
+					this.ApplicationPath = this.ResolvePath(e, this.ApplicationPath);
+				}
+				if (this.DataPath.Length > 0)
+				{
+					this.DataPath = this.ResolvePath(e, this.DataPath);
+				}
+				if (this.ConfigPath.Length > 0)
+				{
+					this.ConfigPath = this.ResolvePath(e, this.ConfigPath);
+				}
+				if (this.LogPath.Length > 0)
+				{
+					this.LogPath = this.ResolvePath(e, this.LogPath);
+				}
+				if (this.BackupPath.Length > 0)
+				{
+					this.BackupPath = this.ResolvePath(e, this.BackupPath);
+				}
+				if (this.TempPath.Length > 0)
+				{
+					this.TempPath = this.ResolvePath(e, this.TempPath);
+				}
+			}
+
+			public bool IsProtected;
+
+			public string DataPath;
+
+			public string ConfigPath;
+
+			public string LogPath;
+
+			public string BackupPath;
+
+			public string TempPath;
+
+			internal Codec.LicenseKey Key;
+
+			public string ApplicationPath;
+
+			public bool IsRegistered;
+
+			public bool IsTrialAllowed;
+
+			public bool IsActivationAllowed;
+
+			public bool ShowReminder;
+
+			public int MaxRuns;
+
+			public int GraceDays;
+
+			public bool IsOffline;
+
+			public bool UseDefaultKey;
+
+			public byte[] KeyBytes;
+
+			public bool IsLocked;
+
+			public bool IsBlocked;
+
+			public Codec.HardwareInfo Document;
+
+			public string Message;
+
+			public bool IsPaused;
+
+			public DateTime IssueDate;
+
+			public bool IsTrial;
+
+			public LicenseTypes.LicenseMode Mode;
+
+			public int Level;
+
+			public Hashtable Properties;
+		}
+	}
+}
