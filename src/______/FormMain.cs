@@ -124,11 +124,18 @@ namespace 自动更新模块
         {
             string sErr = "";
 
+            // 更新服务器地址可在程序目录下的 update.ini 中设置，空则用内置地址
+            string sUrl = new Ini(sCurrentDir + "\\update.ini").ReadValue("update", "url");
+            if (sUrl != "")
+            {
+                sUpdateUrl = sUrl;
+            }
+
             ClassGetHtmlCode gd = new ClassGetHtmlCode();
-            sErr = gd.DownLoadFile(sUpdateUrl + "updateex.xml", sCurrentDir + "updatetemp.xml");
+            sErr = gd.DownLoadFile(sUpdateUrl + "updateex.xml", sCurrentDir + "\\updatetemp.xml");
             if (sErr == "")
             {
-                LoadXML(sCurrentDir + "updatetemp.xml");
+                LoadXML(sCurrentDir + "\\updatetemp.xml");
             }
             else
             {
@@ -160,7 +167,14 @@ namespace 自动更新模块
                 {
                     if (processe.Id != 0)
                     {
-                        if (processe.ProcessName.IndexOf("救急指挥系统") > -1)
+                        // 在提示框等待时已退出的进程，Mono 下读取其名称会抛出异常
+                        string sName = "";
+                        try
+                        {
+                            sName = processe.ProcessName;
+                        }
+                        catch { }
+                        if (sName.IndexOf("救急指挥系统") > -1)
                         {
                             try
                             {
@@ -300,8 +314,8 @@ namespace 自动更新模块
         // 取得更新文件在程序目录下的完整路径
         private string GetTargetPath(string sName)
         {
-            string sBase = Path.GetFullPath(sCurrentDir).TrimEnd('\\', '/') + "\\";
-            string sTarget = Path.GetFullPath(sCurrentDir + "\\" + sName);
+            string sBase = Path.GetFullPath(sCurrentDir).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
+            string sTarget = Path.GetFullPath(sCurrentDir + Path.DirectorySeparatorChar + sName.Replace('\\', Path.DirectorySeparatorChar));
             if (!sTarget.StartsWith(sBase, StringComparison.OrdinalIgnoreCase))
             {
                 throw new IOException("文件路径不在程序目录内: " + sName);
@@ -313,7 +327,7 @@ namespace 自动更新模块
         {
             try
             {
-                Process.Start(sCurrentDir + @"\Client.exe");
+                Process.Start(Path.Combine(sCurrentDir, "Client.exe"));
                 Close();
             }
             catch (Exception ea)
