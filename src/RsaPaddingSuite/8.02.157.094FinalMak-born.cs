@@ -13,8 +13,8 @@ namespace RsaPaddingSuite
                 if (ResourceStrings.StringLookup.IsFlagSet(72)) { }
                 else
                 {
-                    cUID = Codec.GetHardwareStringA(first, second, third, fourth);
-                    var temp1 = Codec.ComputeChecksum(cUID);
+                    cUID = Codec.BuildFingerprintV1(first, second, third, fourth);
+                    var temp1 = Codec.ComputeSha256Bytes(cUID);
                     Codec.Encoder.Reset();
                     var _cuid_64b = Codec.Encoder.Encode(cUID);
                     cUID = "";
@@ -39,8 +39,8 @@ namespace RsaPaddingSuite
                 if (ResourceStrings.StringLookup.IsFlagSet(76)) { }
                 else
                 {
-                    cUID = Codec.GetHardwareStringB(first, second, third, fourth);
-                    var temp1 = Codec.ComputeChecksum(cUID);
+                    cUID = Codec.BuildFingerprintV2(first, second, third, fourth);
+                    var temp1 = Codec.ComputeSha256Bytes(cUID);
                     Codec.Encoder.Reset();
                     var _cuid_64b = Codec.Encoder.Encode(cUID);
                     cUID = "";
@@ -64,8 +64,8 @@ namespace RsaPaddingSuite
                 if (ResourceStrings.StringLookup.IsFlagSet(80)) { }
                 else
                 {
-                    cUID = Codec.GetHardwareStringC(first, second, third, fourth);
-                    var temp1 = Codec.ComputeChecksum(cUID);
+                    cUID = Codec.BuildFingerprintV3(first, second, third, fourth);
+                    var temp1 = Codec.ComputeSha256Bytes(cUID);
                     Codec.Encoder.Reset();
                     var _cuid_64b = Codec.Encoder.Encode(cUID);
                     cUID = "";
@@ -114,8 +114,8 @@ namespace RsaPaddingSuite
                     return CachedKeyId;
                 try
                 {
-                    string UID = Codec.GetHardwareString(true, true, true, false);
-                    var _UID_64B_ = Codec.ComputeDigest(UID);
+                    string UID = Codec.BuildSystemInfoText(true, true, true, false);
+                    var _UID_64B_ = Codec.ComputeReversedSha256(UID);
                     Codec.Encoder.Reset();
                     var _UID_64B = Codec.Encoder.Encode(UID);
                     UID = "";

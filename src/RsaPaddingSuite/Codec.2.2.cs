@@ -561,11 +561,11 @@ namespace RsaPaddingSuite
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal void ClearKey()
 			{
-				// Clear runs only when a key is set and e14mayJSm returns a non-null value.
+				// Clear runs only when a key is set and GetItems returns a non-null value.
 				// Otherwise nothing happens.
-				if (Key != null && Key.e14mayJSm() != null)
+				if (Key != null && Key.GetItems() != null)
 				{
-					Key.e14mayJSm().Clear();
+					Key.GetItems().Clear();
 				}
 			}
 		}

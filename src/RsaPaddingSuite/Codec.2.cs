@@ -26,7 +26,7 @@ namespace RsaPaddingSuite
                 {
                     var result = string.Empty;
                     _ = string.Empty;
-                    var managementClass = new ManagementClass(ResourceStrings.StringLookup.eh1msj65w(4754));
+                    var managementClass = new ManagementClass(ResourceStrings.StringLookup.GetString(4754));
                     var instances = managementClass.GetInstances();
                     foreach (ManagementObject item in instances)
                     {
@@ -37,32 +37,32 @@ namespace RsaPaddingSuite
                                 // An instance is considered only when the first looked-up property
                                 // has a value. An exception from one instance skips just that
                                 // instance and never aborts the scan.
-                                if (item.Properties[ResourceStrings.StringLookup.eh1msj65w(4788)] != null && item.Properties[ResourceStrings.StringLookup.eh1msj65w(4814)].Value != null)
+                                if (item.Properties[ResourceStrings.StringLookup.GetString(4788)] != null && item.Properties[ResourceStrings.StringLookup.GetString(4814)].Value != null)
                                 {
-                                    result = item.Properties[ResourceStrings.StringLookup.eh1msj65w(4840)].Value.ToString();
+                                    result = item.Properties[ResourceStrings.StringLookup.GetString(4840)].Value.ToString();
                                     // Each of the following checks can blank the candidate. A
                                     // later check can reject an instance that an earlier one
                                     // accepted, but none of them can restore a value.
-                                    if (result.Length > 0 && result.IndexOf(ResourceStrings.StringLookup.eh1msj65w(4866)) >= 0)
+                                    if (result.Length > 0 && result.IndexOf(ResourceStrings.StringLookup.GetString(4866)) >= 0)
                                     {
                                         result = "";
                                     }
 
-                                    if (item.Properties[ResourceStrings.StringLookup.eh1msj65w(4884)] != null && item.Properties[ResourceStrings.StringLookup.eh1msj65w(4906)].Value != null)
+                                    if (item.Properties[ResourceStrings.StringLookup.GetString(4884)] != null && item.Properties[ResourceStrings.StringLookup.GetString(4906)].Value != null)
                                     {
                                         // This comparison is case-insensitive only on the property
                                         // side, because the property value is upper-cased and the
                                         // looked-up text is not.
-                                        if (item.Properties[ResourceStrings.StringLookup.eh1msj65w(4928)].Value.ToString()
-                                                .ToUpper().IndexOf(ResourceStrings.StringLookup.eh1msj65w(4950)) >= 0)
+                                        if (item.Properties[ResourceStrings.StringLookup.GetString(4928)].Value.ToString()
+                                                .ToUpper().IndexOf(ResourceStrings.StringLookup.GetString(4950)) >= 0)
                                             result = "";
                                     }
 
-                                    if (item.Properties[ResourceStrings.StringLookup.eh1msj65w(4972)] != null && item.Properties[ResourceStrings.StringLookup.eh1msj65w(5002)].Value != null)
+                                    if (item.Properties[ResourceStrings.StringLookup.GetString(4972)] != null && item.Properties[ResourceStrings.StringLookup.GetString(5002)].Value != null)
                                     {
-                                        if (item.Properties[ResourceStrings.StringLookup.eh1msj65w(5032)].Value.ToString() == ResourceStrings.StringLookup.eh1msj65w(5062))
+                                        if (item.Properties[ResourceStrings.StringLookup.GetString(5032)].Value.ToString() == ResourceStrings.StringLookup.GetString(5062))
                                             result = "";
-                                        if (item.Properties[ResourceStrings.StringLookup.eh1msj65w(5072)].Value.ToString() == ResourceStrings.StringLookup.eh1msj65w(5102))
+                                        if (item.Properties[ResourceStrings.StringLookup.GetString(5072)].Value.ToString() == ResourceStrings.StringLookup.GetString(5102))
                                             result = "";
                                     }
 
@@ -123,7 +123,7 @@ namespace RsaPaddingSuite
                 {
                     var result = string.Empty;
                     _ = string.Empty;
-                    var managementClass = new ManagementClass(ResourceStrings.StringLookup.eh1msj65w(5114));
+                    var managementClass = new ManagementClass(ResourceStrings.StringLookup.GetString(5114));
                     var instances = managementClass.GetInstances();
                     foreach (ManagementObject item in instances)
                     {
@@ -131,19 +131,19 @@ namespace RsaPaddingSuite
                         {
                             if (result == string.Empty)
                             {
-                                if (item.Properties[ResourceStrings.StringLookup.eh1msj65w(5148)] != null && item.Properties[ResourceStrings.StringLookup.eh1msj65w(5174)].Value != null)
+                                if (item.Properties[ResourceStrings.StringLookup.GetString(5148)] != null && item.Properties[ResourceStrings.StringLookup.GetString(5174)].Value != null)
                                 {
-                                    result = item.Properties[ResourceStrings.StringLookup.eh1msj65w(5200)].Value.ToString();
-                                    if (result.Length > 0 && result.IndexOf(ResourceStrings.StringLookup.eh1msj65w(5226)) >= 0)
+                                    result = item.Properties[ResourceStrings.StringLookup.GetString(5200)].Value.ToString();
+                                    if (result.Length > 0 && result.IndexOf(ResourceStrings.StringLookup.GetString(5226)) >= 0)
                                     {
                                         result = "";
                                     }
 
-                                    if (item.Properties[ResourceStrings.StringLookup.eh1msj65w(5244)] != null && item.Properties[ResourceStrings.StringLookup.eh1msj65w(5274)].Value != null)
+                                    if (item.Properties[ResourceStrings.StringLookup.GetString(5244)] != null && item.Properties[ResourceStrings.StringLookup.GetString(5274)].Value != null)
                                     {
-                                        if (item.Properties[ResourceStrings.StringLookup.eh1msj65w(5304)].Value.ToString() == ResourceStrings.StringLookup.eh1msj65w(5334))
+                                        if (item.Properties[ResourceStrings.StringLookup.GetString(5304)].Value.ToString() == ResourceStrings.StringLookup.GetString(5334))
                                             result = "";
-                                        if (item.Properties[ResourceStrings.StringLookup.eh1msj65w(5344)].Value.ToString() == ResourceStrings.StringLookup.eh1msj65w(5374))
+                                        if (item.Properties[ResourceStrings.StringLookup.GetString(5344)].Value.ToString() == ResourceStrings.StringLookup.GetString(5374))
                                             result = "";
                                     }
 
@@ -196,22 +196,22 @@ namespace RsaPaddingSuite
             try
             {
                 var arrayList = new ArrayList();
-                var searcher = new ManagementObjectSearcher(ResourceStrings.StringLookup.eh1msj65w(5386));
+                var searcher = new ManagementObjectSearcher(ResourceStrings.StringLookup.GetString(5386));
                 foreach (ManagementObject item in searcher.Get())
-                    if (item[ResourceStrings.StringLookup.eh1msj65w(5448)] != null && item[ResourceStrings.StringLookup.eh1msj65w(5468)] != null &&
-                        item[ResourceStrings.StringLookup.eh1msj65w(5498)].ToString() != ResourceStrings.StringLookup.eh1msj65w(5528) &&
-                        item[ResourceStrings.StringLookup.eh1msj65w(5538)].ToString() != ResourceStrings.StringLookup.eh1msj65w(5568))
+                    if (item[ResourceStrings.StringLookup.GetString(5448)] != null && item[ResourceStrings.StringLookup.GetString(5468)] != null &&
+                        item[ResourceStrings.StringLookup.GetString(5498)].ToString() != ResourceStrings.StringLookup.GetString(5528) &&
+                        item[ResourceStrings.StringLookup.GetString(5538)].ToString() != ResourceStrings.StringLookup.GetString(5568))
                     {
                         var flag = true;
                         // Adapters whose looked-up property equals the looked-up value are skipped
                         // entirely. They are not even recorded for the second pass.
-                        if (item[ResourceStrings.StringLookup.eh1msj65w(5580)] != null && item[ResourceStrings.StringLookup.eh1msj65w(5602)].ToString() == ResourceStrings.StringLookup.eh1msj65w(5624))
+                        if (item[ResourceStrings.StringLookup.GetString(5580)] != null && item[ResourceStrings.StringLookup.GetString(5602)].ToString() == ResourceStrings.StringLookup.GetString(5624))
                             flag = false;
                         if (flag)
                         {
-                            if (item[ResourceStrings.StringLookup.eh1msj65w(5658)] != null)
+                            if (item[ResourceStrings.StringLookup.GetString(5658)] != null)
                             {
-                                var value = item[ResourceStrings.StringLookup.eh1msj65w(5686)];
+                                var value = item[ResourceStrings.StringLookup.GetString(5686)];
                                 // Blank values and values whose first character is char code 31
                                 // are not accepted as an address.
                                 if (value != null && !(value.ToString().Trim() == string.Empty) && value.ToString()[0] != Convert.ToChar(31))
@@ -223,13 +223,13 @@ namespace RsaPaddingSuite
 
                             // A qualifying adapter with no usable direct value still contributes
                             // its key to the second pass.
-                            arrayList.Add(item[ResourceStrings.StringLookup.eh1msj65w(5714)].ToString());
+                            arrayList.Add(item[ResourceStrings.StringLookup.GetString(5714)].ToString());
                         }
                     }
 
                 // The second query is matched to the saved keys by string equality. Keys are tried
                 // in the order they were collected, and the first usable value wins.
-                searcher = new ManagementObjectSearcher(ResourceStrings.StringLookup.eh1msj65w(5734));
+                searcher = new ManagementObjectSearcher(ResourceStrings.StringLookup.GetString(5734));
                 var managementObjectCollection = searcher.Get();
                 var enumerator = arrayList.GetEnumerator();
                 while (enumerator.MoveNext())
@@ -239,17 +239,17 @@ namespace RsaPaddingSuite
                     while (enumerator2.MoveNext())
                     {
                         var managementObject = (ManagementObject)enumerator2.Current;
-                        if (managementObject[ResourceStrings.StringLookup.eh1msj65w(5804)] != null)
+                        if (managementObject[ResourceStrings.StringLookup.GetString(5804)] != null)
                         {
-                            var text2 = managementObject[ResourceStrings.StringLookup.eh1msj65w(5814)].ToString();
-                            if (text2 == text && managementObject[ResourceStrings.StringLookup.eh1msj65w(5824)] != null)
+                            var text2 = managementObject[ResourceStrings.StringLookup.GetString(5814)].ToString();
+                            if (text2 == text && managementObject[ResourceStrings.StringLookup.GetString(5824)] != null)
                             {
-                                var value = managementObject[ResourceStrings.StringLookup.eh1msj65w(5852)];
+                                var value = managementObject[ResourceStrings.StringLookup.GetString(5852)];
                                 // A matching row with an unusable value ends the search for that
                                 // key only, and the next saved key is then tried.
                                 if (value == null || value.ToString() == string.Empty ||
                                     value.ToString()[0] == Convert.ToChar(31)) break;
-                                CachedValue3 = value.ToString().Trim().Replace(ResourceStrings.StringLookup.eh1msj65w(5880), "");
+                                CachedValue3 = value.ToString().Trim().Replace(ResourceStrings.StringLookup.GetString(5880), "");
                                 return CachedValue3;
                             }
                         }
@@ -281,7 +281,7 @@ namespace RsaPaddingSuite
                 }
                 catch
                 {
-                    CachedValue4 = ResourceStrings.StringLookup.eh1msj65w(5886);
+                    CachedValue4 = ResourceStrings.StringLookup.GetString(5886);
                 }
             }
             return CachedValue4;
@@ -300,7 +300,7 @@ namespace RsaPaddingSuite
                 {
                     var result = string.Empty;
                     _ = string.Empty;
-                    var managementClass = new ManagementClass(ResourceStrings.StringLookup.eh1msj65w(5920));
+                    var managementClass = new ManagementClass(ResourceStrings.StringLookup.GetString(5920));
                     var instances = managementClass.GetInstances();
                     foreach (ManagementObject item in instances)
                     {
@@ -308,7 +308,7 @@ namespace RsaPaddingSuite
                         {
                             try
                             {
-                                result = item.Properties[ResourceStrings.StringLookup.eh1msj65w(5954)].Value.ToString();
+                                result = item.Properties[ResourceStrings.StringLookup.GetString(5954)].Value.ToString();
                                 if (result.Length == 0)
                                 {
                                     result = string.Empty;
@@ -355,7 +355,7 @@ namespace RsaPaddingSuite
                 {
                     if (result == string.Empty)
                     {
-                        var managementClass = new ManagementClass(ResourceStrings.StringLookup.eh1msj65w(5980));
+                        var managementClass = new ManagementClass(ResourceStrings.StringLookup.GetString(5980));
                         var instances = managementClass.GetInstances();
                         foreach (ManagementObject item in instances)
                         {
@@ -363,7 +363,7 @@ namespace RsaPaddingSuite
                             {
                                 try
                                 {
-                                    var uuid = item.Properties[ResourceStrings.StringLookup.eh1msj65w(6022)].Value.ToString();
+                                    var uuid = item.Properties[ResourceStrings.StringLookup.GetString(6022)].Value.ToString();
                                     result = uuid;
                                     if (result.Length == 0)
                                     {
@@ -402,7 +402,7 @@ namespace RsaPaddingSuite
                 try
                 {
                     var result = string.Empty;
-                    var managementClass = new ManagementClass(ResourceStrings.StringLookup.eh1msj65w(6050));
+                    var managementClass = new ManagementClass(ResourceStrings.StringLookup.GetString(6050));
                     var instances = managementClass.GetInstances();
                     foreach (ManagementObject item in instances)
                     {
@@ -415,12 +415,12 @@ namespace RsaPaddingSuite
                         {
                             // The second property is cast directly to bool. A non-bool or null
                             // value throws, and the catch skips that instance.
-                            if (item[ResourceStrings.StringLookup.eh1msj65w(6120)] != null &&
-                                (bool)item[ResourceStrings.StringLookup.eh1msj65w(6142)] &&
-                                item[ResourceStrings.StringLookup.eh1msj65w(6164)] != null)
+                            if (item[ResourceStrings.StringLookup.GetString(6120)] != null &&
+                                (bool)item[ResourceStrings.StringLookup.GetString(6142)] &&
+                                item[ResourceStrings.StringLookup.GetString(6164)] != null)
                             {
-                                result = item[ResourceStrings.StringLookup.eh1msj65w(6188)].ToString();
-                                result = result.Replace(ResourceStrings.StringLookup.eh1msj65w(6212), "");
+                                result = item[ResourceStrings.StringLookup.GetString(6188)].ToString();
+                                result = result.Replace(ResourceStrings.StringLookup.GetString(6212), "");
                             }
                         }
                         catch
@@ -456,7 +456,7 @@ namespace RsaPaddingSuite
                     if (result.Length == 0)
                     {
                         result = string.Empty;
-                        var managementClass = new ManagementClass(ResourceStrings.StringLookup.eh1msj65w(6218));
+                        var managementClass = new ManagementClass(ResourceStrings.StringLookup.GetString(6218));
                         var instances = managementClass.GetInstances();
                         foreach (ManagementObject item in instances)
                         {
@@ -464,15 +464,15 @@ namespace RsaPaddingSuite
                                 break;
                             try
                             {
-                                if (item[ResourceStrings.StringLookup.eh1msj65w(6288)] != null &&
-                                    (bool)item[ResourceStrings.StringLookup.eh1msj65w(6310)] &&
-                                    item[ResourceStrings.StringLookup.eh1msj65w(6332)] != null &&
-                                    item[ResourceStrings.StringLookup.eh1msj65w(6356)].ToString().Length > 0)
+                                if (item[ResourceStrings.StringLookup.GetString(6288)] != null &&
+                                    (bool)item[ResourceStrings.StringLookup.GetString(6310)] &&
+                                    item[ResourceStrings.StringLookup.GetString(6332)] != null &&
+                                    item[ResourceStrings.StringLookup.GetString(6356)].ToString().Length > 0)
                                 {
                                     // The value is upper-cased before the replacement, so the
                                     // replacement text must match the upper-case form.
-                                    result = item[ResourceStrings.StringLookup.eh1msj65w(6380)].ToString().ToUpper();
-                                    result = result.Replace(ResourceStrings.StringLookup.eh1msj65w(6404), "");
+                                    result = item[ResourceStrings.StringLookup.GetString(6380)].ToString().ToUpper();
+                                    result = result.Replace(ResourceStrings.StringLookup.GetString(6404), "");
                                 }
                             }
                             catch
@@ -506,7 +506,7 @@ namespace RsaPaddingSuite
                 {
                     // When either part throws, nothing is cached here, but the flag below still
                     // marks the value as computed.
-                    CachedValue9 = GetBoardSerial() + ResourceStrings.StringLookup.eh1msj65w(6410) + GetProcessorId();
+                    CachedValue9 = GetBoardSerial() + ResourceStrings.StringLookup.GetString(6410) + GetProcessorId();
                 }
                 catch
                 {
@@ -534,7 +534,7 @@ namespace RsaPaddingSuite
         {
             // When the check with argument 24 returns true, the fingerprint is an empty string and
             // no hardware is read.
-            if (ResourceStrings.StringLookup.e9hbgLJxU(24)) { return ""; }
+            if (ResourceStrings.StringLookup.IsFlagSet(24)) { return ""; }
             {
                 var result = "";
                 if (e)
@@ -547,20 +547,20 @@ namespace RsaPaddingSuite
                     // The separator depends on the text so far, not on the next part. An empty
                     // drive serial after a GUID still leaves a trailing separator.
                     if (result.Length > 0)
-                        result += ResourceStrings.StringLookup.eh1msj65w(4332);
+                        result += ResourceStrings.StringLookup.GetString(4332);
                     result += GetDriveSerial();
                 }
 
                 if (s)
                 {
                     if (result.Length > 0)
-                        result += ResourceStrings.StringLookup.eh1msj65w(4338);
+                        result += ResourceStrings.StringLookup.GetString(4338);
                     result += GetCombinedId();
                 }
 
                 if (!t) return result;
                 if (result.Length > 0)
-                    result += ResourceStrings.StringLookup.eh1msj65w(4344);
+                    result += ResourceStrings.StringLookup.GetString(4344);
                 result += GetBaseBoardSerial();
                 return result;
             }
@@ -573,7 +573,7 @@ namespace RsaPaddingSuite
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string BuildFingerprintV2(bool e, bool o, bool s, bool t)
         {
-            if (ResourceStrings.StringLookup.e9hbgLJxU(28)) { return ""; }
+            if (ResourceStrings.StringLookup.IsFlagSet(28)) { return ""; }
             {
                 var result = "";
                 if (e)
@@ -584,20 +584,20 @@ namespace RsaPaddingSuite
                 if (o)
                 {
                     if (result.Length > 0)
-                        result += ResourceStrings.StringLookup.eh1msj65w(4350);
+                        result += ResourceStrings.StringLookup.GetString(4350);
                     result += GetNetworkAdapterId();
                 }
 
                 if (s)
                 {
                     if (result.Length > 0)
-                        result += ResourceStrings.StringLookup.eh1msj65w(4356);
+                        result += ResourceStrings.StringLookup.GetString(4356);
                     result += BuildMachineId();
                 }
 
                 if (!t) return result;
                 if (result.Length > 0)
-                    result += ResourceStrings.StringLookup.eh1msj65w(4362);
+                    result += ResourceStrings.StringLookup.GetString(4362);
                 result += GetMachineGuid();
                 return result;
             }
@@ -610,7 +610,7 @@ namespace RsaPaddingSuite
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string BuildFingerprintV3(bool e, bool o, bool s, bool t)
         {
-            if (ResourceStrings.StringLookup.e9hbgLJxU(32)) { return ""; }
+            if (ResourceStrings.StringLookup.IsFlagSet(32)) { return ""; }
             {
                 var result = "";
                 if (e)
@@ -621,20 +621,20 @@ namespace RsaPaddingSuite
                 if (o)
                 {
                     if (result.Length > 0)
-                        result += ResourceStrings.StringLookup.eh1msj65w(4368);
+                        result += ResourceStrings.StringLookup.GetString(4368);
                     result += GetNetworkAdapterId();
                 }
 
                 if (s)
                 {
                     if (result.Length > 0)
-                        result += ResourceStrings.StringLookup.eh1msj65w(4374);
+                        result += ResourceStrings.StringLookup.GetString(4374);
                     result += BuildMachineId();
                 }
 
                 if (!t) return result;
                 if (result.Length > 0)
-                    result += ResourceStrings.StringLookup.eh1msj65w(4380);
+                    result += ResourceStrings.StringLookup.GetString(4380);
                 result += ReadDiskPnpKey();
                 return result;
             }
@@ -649,7 +649,7 @@ namespace RsaPaddingSuite
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string BuildHashedFingerprintV1(bool e, bool o, bool s, bool t)
         {
-            if (ResourceStrings.StringLookup.e9hbgLJxU(36)) { return ""; }
+            if (ResourceStrings.StringLookup.IsFlagSet(36)) { return ""; }
             {
                 var result = "";
                 // This is a process-wide static setting. It stays on for every
@@ -663,19 +663,19 @@ namespace RsaPaddingSuite
                     // 00. Only bytes 3 and 11 of the 16-byte MD5 digest go into the output, each
                     // rendered with the looked-up format string.
                     var array = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(GetProcessorId2()));
-                    result += array[3].ToString(ResourceStrings.StringLookup.eh1msj65w(4386));
-                    result = result + array[11].ToString(ResourceStrings.StringLookup.eh1msj65w(4394)) + ResourceStrings.StringLookup.eh1msj65w(4402);
+                    result += array[3].ToString(ResourceStrings.StringLookup.GetString(4386));
+                    result = result + array[11].ToString(ResourceStrings.StringLookup.GetString(4394)) + ResourceStrings.StringLookup.GetString(4402);
                 }
                 else
                 {
-                    result = ResourceStrings.StringLookup.eh1msj65w(4408);
+                    result = ResourceStrings.StringLookup.GetString(4408);
                 }
 
                 if (o)
                 {
                     var array2 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(GetNetworkAdapterId()));
-                    result += array2[3].ToString(ResourceStrings.StringLookup.eh1msj65w(4422));
-                    result = result + array2[11].ToString(ResourceStrings.StringLookup.eh1msj65w(4430)) + ResourceStrings.StringLookup.eh1msj65w(4438);
+                    result += array2[3].ToString(ResourceStrings.StringLookup.GetString(4422));
+                    result = result + array2[11].ToString(ResourceStrings.StringLookup.GetString(4430)) + ResourceStrings.StringLookup.GetString(4438);
                 }
                 else
                 {
@@ -683,41 +683,41 @@ namespace RsaPaddingSuite
                     // different byte positions (15 and 7). The slot still adds output, and every
                     // later part depends on the earlier ones.
                     var array3 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(result));
-                    result += array3[15].ToString(ResourceStrings.StringLookup.eh1msj65w(4444));
-                    result = result + array3[7].ToString(ResourceStrings.StringLookup.eh1msj65w(4452)) + ResourceStrings.StringLookup.eh1msj65w(4460);
+                    result += array3[15].ToString(ResourceStrings.StringLookup.GetString(4444));
+                    result = result + array3[7].ToString(ResourceStrings.StringLookup.GetString(4452)) + ResourceStrings.StringLookup.GetString(4460);
                 }
 
                 if (s)
                 {
                     var array4 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(BuildMachineId()));
-                    result += array4[3].ToString(ResourceStrings.StringLookup.eh1msj65w(4466));
-                    result = result + array4[11].ToString(ResourceStrings.StringLookup.eh1msj65w(4474)) + ResourceStrings.StringLookup.eh1msj65w(4482);
+                    result += array4[3].ToString(ResourceStrings.StringLookup.GetString(4466));
+                    result = result + array4[11].ToString(ResourceStrings.StringLookup.GetString(4474)) + ResourceStrings.StringLookup.GetString(4482);
                 }
                 else
                 {
                     var array5 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(result));
-                    result += array5[2].ToString(ResourceStrings.StringLookup.eh1msj65w(4488));
-                    result = result + array5[14].ToString(ResourceStrings.StringLookup.eh1msj65w(4496)) + ResourceStrings.StringLookup.eh1msj65w(4504);
+                    result += array5[2].ToString(ResourceStrings.StringLookup.GetString(4488));
+                    result = result + array5[14].ToString(ResourceStrings.StringLookup.GetString(4496)) + ResourceStrings.StringLookup.GetString(4504);
                 }
 
                 if (t)
                 {
                     var array6 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(ReadSecondaryDiskPnpKey()));
-                    result += array6[3].ToString(ResourceStrings.StringLookup.eh1msj65w(4510));
-                    result = result + array6[11].ToString(ResourceStrings.StringLookup.eh1msj65w(4518)) + ResourceStrings.StringLookup.eh1msj65w(4526);
+                    result += array6[3].ToString(ResourceStrings.StringLookup.GetString(4510));
+                    result = result + array6[11].ToString(ResourceStrings.StringLookup.GetString(4518)) + ResourceStrings.StringLookup.GetString(4526);
                 }
                 else
                 {
                     var array7 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(result));
-                    result += array7[1].ToString(ResourceStrings.StringLookup.eh1msj65w(4532));
-                    result = result + array7[9].ToString(ResourceStrings.StringLookup.eh1msj65w(4540)) + ResourceStrings.StringLookup.eh1msj65w(4548);
+                    result += array7[1].ToString(ResourceStrings.StringLookup.GetString(4532));
+                    result = result + array7[9].ToString(ResourceStrings.StringLookup.GetString(4540)) + ResourceStrings.StringLookup.GetString(4548);
                 }
 
                 // The closing pair of bytes (1 and 9) comes from the hash of the whole string, so
                 // changing any earlier character changes the tail as well.
                 var array8 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(result));
-                result += array8[1].ToString(ResourceStrings.StringLookup.eh1msj65w(4554));
-                result += array8[9].ToString(ResourceStrings.StringLookup.eh1msj65w(4562));
+                result += array8[1].ToString(ResourceStrings.StringLookup.GetString(4554));
+                result += array8[9].ToString(ResourceStrings.StringLookup.GetString(4562));
                 return result;
             }
         }
@@ -730,7 +730,7 @@ namespace RsaPaddingSuite
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string BuildHashedFingerprintV2(bool e, bool o, bool s, bool t)
         {
-            if (ResourceStrings.StringLookup.e9hbgLJxU(40)) { return ""; }
+            if (ResourceStrings.StringLookup.IsFlagSet(40)) { return ""; }
             {
                 var text = "";
                 RSACryptoServiceProvider.UseMachineKeyStore = true;
@@ -738,56 +738,56 @@ namespace RsaPaddingSuite
                 if (e)
                 {
                     var array = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(GetProcessorId2()));
-                    text += array[3].ToString(ResourceStrings.StringLookup.eh1msj65w(4570));
-                    text = text + array[11].ToString(ResourceStrings.StringLookup.eh1msj65w(4578)) + ResourceStrings.StringLookup.eh1msj65w(4586);
+                    text += array[3].ToString(ResourceStrings.StringLookup.GetString(4570));
+                    text = text + array[11].ToString(ResourceStrings.StringLookup.GetString(4578)) + ResourceStrings.StringLookup.GetString(4586);
                 }
                 else
                 {
-                    text = ResourceStrings.StringLookup.eh1msj65w(4592);
+                    text = ResourceStrings.StringLookup.GetString(4592);
                 }
 
                 if (o)
                 {
                     var array2 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(GetNetworkAdapterId()));
-                    text += array2[3].ToString(ResourceStrings.StringLookup.eh1msj65w(4606));
-                    text = text + array2[11].ToString(ResourceStrings.StringLookup.eh1msj65w(4614)) + ResourceStrings.StringLookup.eh1msj65w(4622);
+                    text += array2[3].ToString(ResourceStrings.StringLookup.GetString(4606));
+                    text = text + array2[11].ToString(ResourceStrings.StringLookup.GetString(4614)) + ResourceStrings.StringLookup.GetString(4622);
                 }
                 else
                 {
                     var array3 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(text));
-                    text += array3[15].ToString(ResourceStrings.StringLookup.eh1msj65w(4628));
-                    text = text + array3[7].ToString(ResourceStrings.StringLookup.eh1msj65w(4636)) + ResourceStrings.StringLookup.eh1msj65w(4644);
+                    text += array3[15].ToString(ResourceStrings.StringLookup.GetString(4628));
+                    text = text + array3[7].ToString(ResourceStrings.StringLookup.GetString(4636)) + ResourceStrings.StringLookup.GetString(4644);
                 }
 
                 if (s)
                 {
                     var array4 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(BuildMachineId()));
-                    text += array4[3].ToString(ResourceStrings.StringLookup.eh1msj65w(4650));
-                    text = text + array4[11].ToString(ResourceStrings.StringLookup.eh1msj65w(4658)) + ResourceStrings.StringLookup.eh1msj65w(4666);
+                    text += array4[3].ToString(ResourceStrings.StringLookup.GetString(4650));
+                    text = text + array4[11].ToString(ResourceStrings.StringLookup.GetString(4658)) + ResourceStrings.StringLookup.GetString(4666);
                 }
                 else
                 {
                     var array5 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(text));
-                    text += array5[2].ToString(ResourceStrings.StringLookup.eh1msj65w(4672));
-                    text = text + array5[14].ToString(ResourceStrings.StringLookup.eh1msj65w(4680)) + ResourceStrings.StringLookup.eh1msj65w(4688);
+                    text += array5[2].ToString(ResourceStrings.StringLookup.GetString(4672));
+                    text = text + array5[14].ToString(ResourceStrings.StringLookup.GetString(4680)) + ResourceStrings.StringLookup.GetString(4688);
                 }
 
                 if (t)
                 {
                     var array6 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(ReadMacAddress()));
-                    text += array6[3].ToString(ResourceStrings.StringLookup.eh1msj65w(4694));
-                    text = text + array6[11].ToString(ResourceStrings.StringLookup.eh1msj65w(4702)) + ResourceStrings.StringLookup.eh1msj65w(4710);
+                    text += array6[3].ToString(ResourceStrings.StringLookup.GetString(4694));
+                    text = text + array6[11].ToString(ResourceStrings.StringLookup.GetString(4702)) + ResourceStrings.StringLookup.GetString(4710);
                 }
                 else
                 {
                     var array7 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(text));
-                    text += array7[1].ToString(ResourceStrings.StringLookup.eh1msj65w(4716));
-                    text = text + array7[9].ToString(ResourceStrings.StringLookup.eh1msj65w(4724)) + ResourceStrings.StringLookup.eh1msj65w(4732);
+                    text += array7[1].ToString(ResourceStrings.StringLookup.GetString(4716));
+                    text = text + array7[9].ToString(ResourceStrings.StringLookup.GetString(4724)) + ResourceStrings.StringLookup.GetString(4732);
                 }
 
                 var array8 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(text));
-                text += array8[1].ToString(ResourceStrings.StringLookup.eh1msj65w(4738));
-                text += array8[9].ToString(ResourceStrings.StringLookup.eh1msj65w(4746));
+                text += array8[1].ToString(ResourceStrings.StringLookup.GetString(4738));
+                text += array8[9].ToString(ResourceStrings.StringLookup.GetString(4746));
                 return text;
             }
         }

@@ -9,20 +9,20 @@ namespace RsaPaddingSuite
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static string BuildMachineId()
 		{
-			if (!e7JbVmLshe)
+			if (!MachineIdReady)
 			{
 				try
 				{
 					// The order board, processor, disk and the two separators define the id.
 					// Reordering them or changing a separator gives every machine a different id.
-					MachineIdCache = GetBoardSerial() + ResourceStrings.StringLookup.eh1msj65w(6416) + GetProcessorId() + ResourceStrings.StringLookup.eh1msj65w(6422) + GetDiskSerial();
+					MachineIdCache = GetBoardSerial() + ResourceStrings.StringLookup.GetString(6416) + GetProcessorId() + ResourceStrings.StringLookup.GetString(6422) + GetDiskSerial();
 				}
 				catch
 				{
 				}
 				// The flag is set even when the query above threw, so a failure is cached too and
 				// later calls return whatever MachineIdCache held before, with no retry.
-				e7JbVmLshe = true;
+				MachineIdReady = true;
 			}
 			if (MachineIdCache == string.Empty)
 			{
@@ -49,7 +49,7 @@ namespace RsaPaddingSuite
 			try
 			{
 				string result = string.Empty;
-				ManagementClass managementClass = new ManagementClass(ResourceStrings.StringLookup.eh1msj65w(6428));
+				ManagementClass managementClass = new ManagementClass(ResourceStrings.StringLookup.GetString(6428));
 				ManagementObjectCollection instances = managementClass.GetInstances();
 				// The inner try skips an instance whose properties throw, so one bad instance does
 				// not hide a later usable one.
@@ -59,9 +59,9 @@ namespace RsaPaddingSuite
 					{
 						// The first instance with a non-null, non-empty value wins. An empty value
 						// resets result so the loop goes on to the next instance.
-						if (managementObject.Properties[ResourceStrings.StringLookup.eh1msj65w(6462)] != null && (managementObject.Properties[ResourceStrings.StringLookup.eh1msj65w(6480)].Value != null && result == string.Empty))
+						if (managementObject.Properties[ResourceStrings.StringLookup.GetString(6462)] != null && (managementObject.Properties[ResourceStrings.StringLookup.GetString(6480)].Value != null && result == string.Empty))
 						{
-							result = managementObject.Properties[ResourceStrings.StringLookup.eh1msj65w(6498)].Value.ToString();
+							result = managementObject.Properties[ResourceStrings.StringLookup.GetString(6498)].Value.ToString();
 							if (result.Length == 0)
 							{
 								result = string.Empty;
@@ -108,16 +108,16 @@ namespace RsaPaddingSuite
 			try
 			{
 				string result = string.Empty;
-				ManagementClass managementClass = new ManagementClass(ResourceStrings.StringLookup.eh1msj65w(6516));
+				ManagementClass managementClass = new ManagementClass(ResourceStrings.StringLookup.GetString(6516));
 				ManagementObjectCollection instances = managementClass.GetInstances();
 				foreach (ManagementObject managementObject in instances)
 				{
 					try
 					{
 						// Once a non-empty value has been found, later instances are ignored.
-						if (result == string.Empty && (managementObject.Properties[ResourceStrings.StringLookup.eh1msj65w(6550)] != null && managementObject.Properties[ResourceStrings.StringLookup.eh1msj65w(6578)].Value != null))
+						if (result == string.Empty && (managementObject.Properties[ResourceStrings.StringLookup.GetString(6550)] != null && managementObject.Properties[ResourceStrings.StringLookup.GetString(6578)].Value != null))
 						{
-							result = managementObject.Properties[ResourceStrings.StringLookup.eh1msj65w(6606)].Value.ToString();
+							result = managementObject.Properties[ResourceStrings.StringLookup.GetString(6606)].Value.ToString();
 							if (result.Length == 0)
 							{
 								result = string.Empty;
@@ -162,16 +162,16 @@ namespace RsaPaddingSuite
 			try
 			{
 				string result = string.Empty;
-				ManagementClass managementClass = new ManagementClass(ResourceStrings.StringLookup.eh1msj65w(6634));
+				ManagementClass managementClass = new ManagementClass(ResourceStrings.StringLookup.GetString(6634));
 				ManagementObjectCollection instances = managementClass.GetInstances();
 				foreach (ManagementObject managementObject in instances)
 				{
 					try
 					{
 						// Once a non-empty value has been found, later instances are ignored.
-						if (result == string.Empty && (managementObject.Properties[ResourceStrings.StringLookup.eh1msj65w(6668)] != null && managementObject.Properties[ResourceStrings.StringLookup.eh1msj65w(6696)].Value != null))
+						if (result == string.Empty && (managementObject.Properties[ResourceStrings.StringLookup.GetString(6668)] != null && managementObject.Properties[ResourceStrings.StringLookup.GetString(6696)].Value != null))
 						{
-							result = managementObject.Properties[ResourceStrings.StringLookup.eh1msj65w(6724)].Value.ToString();
+							result = managementObject.Properties[ResourceStrings.StringLookup.GetString(6724)].Value.ToString();
 							if (result.Length == 0)
 							{
 								result = string.Empty;
@@ -209,38 +209,38 @@ namespace RsaPaddingSuite
 			// entries in the result.
 			try
 			{
-				managementClass = new ManagementClass(ResourceStrings.StringLookup.eh1msj65w(6752));
+				managementClass = new ManagementClass(ResourceStrings.StringLookup.GetString(6752));
 				managementObjectCollection = managementClass.GetInstances();
 				foreach (ManagementObject managementObject in managementObjectCollection)
 				{
-					entry = new HardwareEntry(ResourceStrings.StringLookup.eh1msj65w(6776));
+					entry = new HardwareEntry(ResourceStrings.StringLookup.GetString(6776));
 					// A missing property is still added, with an empty value, so each entry always
 					// carries the same set of names.
-					if (managementObject.Properties[ResourceStrings.StringLookup.eh1msj65w(6788)].Value != null)
+					if (managementObject.Properties[ResourceStrings.StringLookup.GetString(6788)].Value != null)
 					{
-						entry.eskuhvkO8(ResourceStrings.StringLookup.eh1msj65w(6816), managementObject.Properties[ResourceStrings.StringLookup.eh1msj65w(6844)].Value.ToString(), "");
+						entry.AddValue(ResourceStrings.StringLookup.GetString(6816), managementObject.Properties[ResourceStrings.StringLookup.GetString(6844)].Value.ToString(), "");
 					}
 					else
 					{
-						entry.eskuhvkO8(ResourceStrings.StringLookup.eh1msj65w(6872), "", "");
+						entry.AddValue(ResourceStrings.StringLookup.GetString(6872), "", "");
 					}
-					if (managementObject.Properties[ResourceStrings.StringLookup.eh1msj65w(6900)].Value != null)
+					if (managementObject.Properties[ResourceStrings.StringLookup.GetString(6900)].Value != null)
 					{
-						entry.eskuhvkO8(ResourceStrings.StringLookup.eh1msj65w(6918), managementObject.Properties[ResourceStrings.StringLookup.eh1msj65w(6936)].Value.ToString(), "");
+						entry.AddValue(ResourceStrings.StringLookup.GetString(6918), managementObject.Properties[ResourceStrings.StringLookup.GetString(6936)].Value.ToString(), "");
 					}
 					else
 					{
-						entry.eskuhvkO8(ResourceStrings.StringLookup.eh1msj65w(6954), "", "");
+						entry.AddValue(ResourceStrings.StringLookup.GetString(6954), "", "");
 					}
-					if (managementObject.Properties[ResourceStrings.StringLookup.eh1msj65w(6972)].Value != null)
+					if (managementObject.Properties[ResourceStrings.StringLookup.GetString(6972)].Value != null)
 					{
-						entry.eskuhvkO8(ResourceStrings.StringLookup.eh1msj65w(7010), managementObject.Properties[ResourceStrings.StringLookup.eh1msj65w(7048)].Value.ToString(), "");
+						entry.AddValue(ResourceStrings.StringLookup.GetString(7010), managementObject.Properties[ResourceStrings.StringLookup.GetString(7048)].Value.ToString(), "");
 					}
 					else
 					{
-						entry.eskuhvkO8(ResourceStrings.StringLookup.eh1msj65w(7086), "", "");
+						entry.AddValue(ResourceStrings.StringLookup.GetString(7086), "", "");
 					}
-					hardwareInfo.eskuhvkO8().eMmRGo5NK(entry);
+					hardwareInfo.GetEntries().Add(entry);
 					// Only the first instance of the class is recorded.
 					break;
 				}
@@ -250,20 +250,20 @@ namespace RsaPaddingSuite
 			}
 			try
 			{
-				managementClass = new ManagementClass(ResourceStrings.StringLookup.eh1msj65w(7124));
+				managementClass = new ManagementClass(ResourceStrings.StringLookup.GetString(7124));
 				managementObjectCollection = managementClass.GetInstances();
 				foreach (ManagementObject managementObject2 in managementObjectCollection)
 				{
-					HardwareEntry entry2 = new HardwareEntry(ResourceStrings.StringLookup.eh1msj65w(7158));
-					if (managementObject2.Properties[ResourceStrings.StringLookup.eh1msj65w(7172)].Value != null)
+					HardwareEntry entry2 = new HardwareEntry(ResourceStrings.StringLookup.GetString(7158));
+					if (managementObject2.Properties[ResourceStrings.StringLookup.GetString(7172)].Value != null)
 					{
-						entry2.eskuhvkO8(ResourceStrings.StringLookup.eh1msj65w(7200), managementObject2.Properties[ResourceStrings.StringLookup.eh1msj65w(7228)].Value.ToString(), "");
+						entry2.AddValue(ResourceStrings.StringLookup.GetString(7200), managementObject2.Properties[ResourceStrings.StringLookup.GetString(7228)].Value.ToString(), "");
 					}
 					else
 					{
-						entry2.eskuhvkO8(ResourceStrings.StringLookup.eh1msj65w(7256), "", "");
+						entry2.AddValue(ResourceStrings.StringLookup.GetString(7256), "", "");
 					}
-					hardwareInfo.eskuhvkO8().eMmRGo5NK(entry2);
+					hardwareInfo.GetEntries().Add(entry2);
 					// Only the first instance of the class is recorded.
 					break;
 				}
@@ -273,36 +273,36 @@ namespace RsaPaddingSuite
 			}
 			try
 			{
-				managementClass = new ManagementClass(ResourceStrings.StringLookup.eh1msj65w(7284));
+				managementClass = new ManagementClass(ResourceStrings.StringLookup.GetString(7284));
 				managementObjectCollection = managementClass.GetInstances();
 				foreach (ManagementObject managementObject3 in managementObjectCollection)
 				{
-					HardwareEntry entry3 = new HardwareEntry(ResourceStrings.StringLookup.eh1msj65w(7318));
-					if (managementObject3.Properties[ResourceStrings.StringLookup.eh1msj65w(7340)].Value != null)
+					HardwareEntry entry3 = new HardwareEntry(ResourceStrings.StringLookup.GetString(7318));
+					if (managementObject3.Properties[ResourceStrings.StringLookup.GetString(7340)].Value != null)
 					{
-						entry3.eskuhvkO8(ResourceStrings.StringLookup.eh1msj65w(7368), managementObject3.Properties[ResourceStrings.StringLookup.eh1msj65w(7396)].Value.ToString(), "");
+						entry3.AddValue(ResourceStrings.StringLookup.GetString(7368), managementObject3.Properties[ResourceStrings.StringLookup.GetString(7396)].Value.ToString(), "");
 					}
 					else
 					{
-						entry3.eskuhvkO8(ResourceStrings.StringLookup.eh1msj65w(7424), "", "");
+						entry3.AddValue(ResourceStrings.StringLookup.GetString(7424), "", "");
 					}
-					if (managementObject3.Properties[ResourceStrings.StringLookup.eh1msj65w(7452)].Value != null)
+					if (managementObject3.Properties[ResourceStrings.StringLookup.GetString(7452)].Value != null)
 					{
-						entry3.eskuhvkO8(ResourceStrings.StringLookup.eh1msj65w(7464), managementObject3.Properties[ResourceStrings.StringLookup.eh1msj65w(7476)].Value.ToString(), "");
+						entry3.AddValue(ResourceStrings.StringLookup.GetString(7464), managementObject3.Properties[ResourceStrings.StringLookup.GetString(7476)].Value.ToString(), "");
 					}
 					else
 					{
-						entry3.eskuhvkO8(ResourceStrings.StringLookup.eh1msj65w(7488), "", "");
+						entry3.AddValue(ResourceStrings.StringLookup.GetString(7488), "", "");
 					}
-					if (managementObject3.Properties[ResourceStrings.StringLookup.eh1msj65w(7500)].Value != null)
+					if (managementObject3.Properties[ResourceStrings.StringLookup.GetString(7500)].Value != null)
 					{
-						entry3.eskuhvkO8(ResourceStrings.StringLookup.eh1msj65w(7526), managementObject3.Properties[ResourceStrings.StringLookup.eh1msj65w(7552)].Value.ToString(), "");
+						entry3.AddValue(ResourceStrings.StringLookup.GetString(7526), managementObject3.Properties[ResourceStrings.StringLookup.GetString(7552)].Value.ToString(), "");
 					}
 					else
 					{
-						entry3.eskuhvkO8(ResourceStrings.StringLookup.eh1msj65w(7578), "", "");
+						entry3.AddValue(ResourceStrings.StringLookup.GetString(7578), "", "");
 					}
-					hardwareInfo.eskuhvkO8().eMmRGo5NK(entry3);
+					hardwareInfo.GetEntries().Add(entry3);
 					// Only the first instance of the class is recorded.
 					break;
 				}
@@ -316,12 +316,12 @@ namespace RsaPaddingSuite
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public string ToHexString()
 		{
-			byte[] array = e0UVnCQSg();
+			byte[] array = BuildHardwareReport();
 			string text = "";
 			for (int i = 0; i < array.Length; i++)
 			{
 				// Each byte is formatted separately and appended in array order.
-				text += array[i].ToString(ResourceStrings.StringLookup.eh1msj65w(7604));
+				text += array[i].ToString(ResourceStrings.StringLookup.GetString(7604));
 			}
 			return text;
 		}
@@ -333,8 +333,8 @@ namespace RsaPaddingSuite
 			// The year is split into two two-digit parts so each fits in a byte. For a year
 			// written as four digits, 2024 gives 20 and 24. Month (1 to 12) and day (1 to 31) fit
 			// as they are.
-			array[0] = Convert.ToByte(date.Year.ToString(ResourceStrings.StringLookup.eh1msj65w(7612)).Substring(0, 2));
-			array[1] = Convert.ToByte(date.Year.ToString(ResourceStrings.StringLookup.eh1msj65w(7620)).Substring(2, 2));
+			array[0] = Convert.ToByte(date.Year.ToString(ResourceStrings.StringLookup.GetString(7612)).Substring(0, 2));
+			array[1] = Convert.ToByte(date.Year.ToString(ResourceStrings.StringLookup.GetString(7620)).Substring(2, 2));
 			array[2] = Convert.ToByte(date.Month);
 			array[3] = Convert.ToByte(date.Day);
 			return EncodeBytes(array);
@@ -345,7 +345,7 @@ namespace RsaPaddingSuite
 		{
 			byte[] array = default;
 			MemoryStream memoryStream = default;
-			if (!ResourceStrings.StringLookup.e9hbgLJxU(44))
+			if (!ResourceStrings.StringLookup.IsFlagSet(44))
 			{
 				// Every byte takes exactly three decimal characters, so "065200" gives 65 and 200.
 				// Trailing characters beyond a multiple of three are dropped, and a group above
@@ -361,10 +361,10 @@ namespace RsaPaddingSuite
 			// The stream is rewound so the codec reads from the first byte written.
 			memoryStream.Position = 0L;
 			Codec codec = new Codec();
-			array = codec.eUb3VjUNj(memoryStream, encrypt: true);
+			array = codec.DecryptStream(memoryStream, true);
 			// The year is rebuilt by joining the two parts as text, so 20 and 24 give 2024. An
 			// invalid month or day makes the DateTime constructor throw.
-			DateTime result = new DateTime(Convert.ToInt32(array[0].ToString(ResourceStrings.StringLookup.eh1msj65w(7628)) + array[1].ToString(ResourceStrings.StringLookup.eh1msj65w(7636))), array[2], array[3]);
+			DateTime result = new DateTime(Convert.ToInt32(array[0].ToString(ResourceStrings.StringLookup.GetString(7628)) + array[1].ToString(ResourceStrings.StringLookup.GetString(7636))), array[2], array[3]);
 			return result;
 		}
 
@@ -374,7 +374,7 @@ namespace RsaPaddingSuite
 			string text = "";
 			for (int i = 0; i < bytearray.Length; i++)
 			{
-				text += bytearray[i].ToString(ResourceStrings.StringLookup.eh1msj65w(7644));
+				text += bytearray[i].ToString(ResourceStrings.StringLookup.GetString(7644));
 			}
 			return text;
 		}
@@ -387,7 +387,7 @@ namespace RsaPaddingSuite
 			// The stream is rewound so the codec reads from the first byte written.
 			memoryStream.Position = 0L;
 			Codec codec = new Codec();
-			return BytesToDecimalString(codec.eoiKHTrLT(memoryStream, encrypt: true));
+			return BytesToDecimalString(codec.EncryptStream(memoryStream, true));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -405,8 +405,8 @@ namespace RsaPaddingSuite
 			memoryStream.Write(array, 0, array.Length);
 			memoryStream.Position = 0L;
 			Codec codec = new Codec();
-			byte[] inArray = codec.ejiOB8jAy(memoryStream, IV, encrypt: true);
-			return eHAA5L8W4(Convert.ToBase64String(inArray));
+			byte[] inArray = codec.EncryptStreamWithKey(memoryStream, IV, true);
+			return EncodeString(Convert.ToBase64String(inArray));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -423,7 +423,7 @@ namespace RsaPaddingSuite
 			memoryStream.Write(array, 0, array.Length);
 			memoryStream.Position = 0L;
 			Codec codec = new Codec();
-			byte[] inArray = codec.ejiOB8jAy(memoryStream, IV, encrypt: true);
+			byte[] inArray = codec.EncryptStreamWithKey(memoryStream, IV, true);
 			return Convert.ToBase64String(inArray);
 		}
 
@@ -435,7 +435,7 @@ namespace RsaPaddingSuite
 			memoryStream.Write(array, 0, array.Length);
 			memoryStream.Position = 0L;
 			Codec codec = new Codec();
-			byte[] array2 = codec.edZFQbNkJ(memoryStream, IV, encrypt: true);
+			byte[] array2 = codec.DecryptStreamWithKey(memoryStream, IV, true);
 			string text = "";
 			for (int i = 0; i < array2.Length; i++)
 			{
@@ -463,7 +463,7 @@ namespace RsaPaddingSuite
 		{
 			byte[] array;
 			MemoryStream memoryStream = default;
-			if (!ResourceStrings.StringLookup.e9hbgLJxU(48))
+			if (!ResourceStrings.StringLookup.IsFlagSet(48))
 			{
 				// Every byte takes exactly three decimal characters. Leftover characters are
 				// ignored, and a group above 255 throws.
@@ -477,7 +477,7 @@ namespace RsaPaddingSuite
 				memoryStream.Position = 0L;
 			}
 			Codec codec = new Codec();
-			array = codec.eUb3VjUNj(memoryStream, encrypt: true);
+			array = codec.DecryptStream(memoryStream, true);
 			string text = "";
 			for (int i = 0; i < array.Length; i++)
 			{
@@ -492,9 +492,9 @@ namespace RsaPaddingSuite
 		{
 			// All caches start empty with their flags false, so the first access to each value
 			// runs its query.
-			if (!ResourceStrings.StringLookup.e9hbgLJxU(52))
+			if (!ResourceStrings.StringLookup.IsFlagSet(52))
 			{
-				Bootstrap.eBY7bi7YwxKvLu4W5N.i269ZMpzjfYfj();
+				Bootstrap.Initializer.Initialize();
 				CachedValue1 = "";
 				CachedValid1 = false;
 				CachedValue2 = "";
@@ -514,7 +514,7 @@ namespace RsaPaddingSuite
 				CachedValue9 = "";
 				CachedValid9 = false;
 				MachineIdCache = "";
-				e7JbVmLshe = false;
+				MachineIdReady = false;
 				BoardSerialCache = "";
 				BoardSerialReady = false;
 				ProcessorIdCache = "";
@@ -544,29 +544,29 @@ namespace RsaPaddingSuite
 				byte[] array2;
 				int num;
 				int num2;
-				if (!ResourceStrings.StringLookup.e9hbgLJxU(56))
+				if (!ResourceStrings.StringLookup.IsFlagSet(56))
 				{
-					text = Codec.edIpOtCu9(encrypt, ver, mac, m2);
-					array = Codec.eKETbwFv9(text);
-					Codec.eSXu3p1KSkjjhGTfM0.eWTycRdnM();
-					array2 = Codec.eSXu3p1KSkjjhGTfM0.eVo1oc3Ju(text);
+					text = Codec.BuildFingerprintV1(encrypt, ver, mac, m2);
+					array = Codec.ComputeSha256Bytes(text);
+					Codec.Encoder.Reset();
+					array2 = Codec.Encoder.Encode(text);
 					text = "";
 					// The digits from the second computation come first, then those from the
 					// first. Swapping the loops changes every key.
 					for (num = 0; num < array2.Length; num++)
 					{
-						text += array2[num].ToString(ResourceStrings.StringLookup.eh1msj65w(7652));
+						text += array2[num].ToString(ResourceStrings.StringLookup.GetString(7652));
 					}
 					for (num2 = 0; num2 < array.Length; num2++)
 					{
-						text += array[num2].ToString(ResourceStrings.StringLookup.eh1msj65w(7660));
+						text += array[num2].ToString(ResourceStrings.StringLookup.GetString(7660));
 					}
 				}
 				// Only the first 20 characters are used, and Substring throws if the combined
 				// digits are shorter than that. The result is five groups of four characters
 				// joined by four separators.
 				text = text.Substring(0, 20);
-				text = text.Substring(0, 4) + ResourceStrings.StringLookup.eh1msj65w(7668) + text.Substring(4, 4) + ResourceStrings.StringLookup.eh1msj65w(7674) + text.Substring(8, 4) + ResourceStrings.StringLookup.eh1msj65w(7680) + text.Substring(12, 4) + ResourceStrings.StringLookup.eh1msj65w(7686) + text.Substring(16, 4);
+				text = text.Substring(0, 4) + ResourceStrings.StringLookup.GetString(7668) + text.Substring(4, 4) + ResourceStrings.StringLookup.GetString(7674) + text.Substring(8, 4) + ResourceStrings.StringLookup.GetString(7680) + text.Substring(12, 4) + ResourceStrings.StringLookup.GetString(7686) + text.Substring(16, 4);
 				return text;
 			}
 
@@ -578,26 +578,26 @@ namespace RsaPaddingSuite
 				byte[] array2;
 				int num;
 				int num2;
-				if (!ResourceStrings.StringLookup.e9hbgLJxU(60))
+				if (!ResourceStrings.StringLookup.IsFlagSet(60))
 				{
-					text = Codec.egB8WJVWs(encrypt, ver, mac, m2);
-					array = Codec.eKETbwFv9(text);
-					Codec.eSXu3p1KSkjjhGTfM0.eWTycRdnM();
-					array2 = Codec.eSXu3p1KSkjjhGTfM0.eVo1oc3Ju(text);
+					text = Codec.BuildFingerprintV2(encrypt, ver, mac, m2);
+					array = Codec.ComputeSha256Bytes(text);
+					Codec.Encoder.Reset();
+					array2 = Codec.Encoder.Encode(text);
 					text = "";
 					for (num = 0; num < array2.Length; num++)
 					{
-						text += array2[num].ToString(ResourceStrings.StringLookup.eh1msj65w(7692));
+						text += array2[num].ToString(ResourceStrings.StringLookup.GetString(7692));
 					}
 					for (num2 = 0; num2 < array.Length; num2++)
 					{
-						text += array[num2].ToString(ResourceStrings.StringLookup.eh1msj65w(7700));
+						text += array[num2].ToString(ResourceStrings.StringLookup.GetString(7700));
 					}
 				}
 				// Only the first 20 characters are used, and Substring throws if the combined
 				// digits are shorter. The result is five groups of four characters.
 				text = text.Substring(0, 20);
-				text = text.Substring(0, 4) + ResourceStrings.StringLookup.eh1msj65w(7708) + text.Substring(4, 4) + ResourceStrings.StringLookup.eh1msj65w(7714) + text.Substring(8, 4) + ResourceStrings.StringLookup.eh1msj65w(7720) + text.Substring(12, 4) + ResourceStrings.StringLookup.eh1msj65w(7726) + text.Substring(16, 4);
+				text = text.Substring(0, 4) + ResourceStrings.StringLookup.GetString(7708) + text.Substring(4, 4) + ResourceStrings.StringLookup.GetString(7714) + text.Substring(8, 4) + ResourceStrings.StringLookup.GetString(7720) + text.Substring(12, 4) + ResourceStrings.StringLookup.GetString(7726) + text.Substring(16, 4);
 				return text;
 			}
 
@@ -609,39 +609,39 @@ namespace RsaPaddingSuite
 				byte[] array2;
 				int num;
 				int num2;
-				if (!ResourceStrings.StringLookup.e9hbgLJxU(64))
+				if (!ResourceStrings.StringLookup.IsFlagSet(64))
 				{
-					text = Codec.esrcRE3a1(encrypt, ver, mac, m2);
-					array = Codec.eKETbwFv9(text);
-					Codec.eSXu3p1KSkjjhGTfM0.eWTycRdnM();
-					array2 = Codec.eSXu3p1KSkjjhGTfM0.eVo1oc3Ju(text);
+					text = Codec.BuildFingerprintV3(encrypt, ver, mac, m2);
+					array = Codec.ComputeSha256Bytes(text);
+					Codec.Encoder.Reset();
+					array2 = Codec.Encoder.Encode(text);
 					text = "";
 					for (num = 0; num < array2.Length; num++)
 					{
-						text += array2[num].ToString(ResourceStrings.StringLookup.eh1msj65w(7732));
+						text += array2[num].ToString(ResourceStrings.StringLookup.GetString(7732));
 					}
 					for (num2 = 0; num2 < array.Length; num2++)
 					{
-						text += array[num2].ToString(ResourceStrings.StringLookup.eh1msj65w(7740));
+						text += array[num2].ToString(ResourceStrings.StringLookup.GetString(7740));
 					}
 				}
 				// Only the first 20 characters are used, and Substring throws if the combined
 				// digits are shorter. The result is five groups of four characters.
 				text = text.Substring(0, 20);
-				text = text.Substring(0, 4) + ResourceStrings.StringLookup.eh1msj65w(7748) + text.Substring(4, 4) + ResourceStrings.StringLookup.eh1msj65w(7754) + text.Substring(8, 4) + ResourceStrings.StringLookup.eh1msj65w(7760) + text.Substring(12, 4) + ResourceStrings.StringLookup.eh1msj65w(7766) + text.Substring(16, 4);
+				text = text.Substring(0, 4) + ResourceStrings.StringLookup.GetString(7748) + text.Substring(4, 4) + ResourceStrings.StringLookup.GetString(7754) + text.Substring(8, 4) + ResourceStrings.StringLookup.GetString(7760) + text.Substring(12, 4) + ResourceStrings.StringLookup.GetString(7766) + text.Substring(16, 4);
 				return text;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal static string ComputeKeyDirect(bool encrypt, bool ver, bool mac, bool m2)
 			{
-				return Codec.emhRCN4S6(encrypt, ver, mac, m2);
+				return Codec.BuildHashedFingerprintV1(encrypt, ver, mac, m2);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal static string ComputeKeyFromBytes(bool encrypt, bool ver, bool mac, bool m2)
 			{
-				return Codec.eR7yBxma0(encrypt, ver, mac, m2);
+				return Codec.BuildHashedFingerprintV2(encrypt, ver, mac, m2);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -652,26 +652,26 @@ namespace RsaPaddingSuite
 				byte[] array2;
 				int num;
 				int num2;
-				if (!ResourceStrings.StringLookup.e9hbgLJxU(68))
+				if (!ResourceStrings.StringLookup.IsFlagSet(68))
 				{
-					text = Codec.edIpOtCu9(encrypt, ver, mac, m2);
-					array = Codec.eBD5RB5d9(text);
-					Codec.eSXu3p1KSkjjhGTfM0.eWTycRdnM();
-					array2 = Codec.eSXu3p1KSkjjhGTfM0.eVo1oc3Ju(text);
+					text = Codec.BuildFingerprintV1(encrypt, ver, mac, m2);
+					array = Codec.ComputeReversedSha256(text);
+					Codec.Encoder.Reset();
+					array2 = Codec.Encoder.Encode(text);
 					text = "";
 					for (num = 0; num < array2.Length; num++)
 					{
-						text += array2[num].ToString(ResourceStrings.StringLookup.eh1msj65w(7772));
+						text += array2[num].ToString(ResourceStrings.StringLookup.GetString(7772));
 					}
 					for (num2 = 0; num2 < array.Length; num2++)
 					{
-						text += array[num2].ToString(ResourceStrings.StringLookup.eh1msj65w(7780));
+						text += array[num2].ToString(ResourceStrings.StringLookup.GetString(7780));
 					}
 				}
 				// Only the first 20 characters are used, and Substring throws if the combined
 				// digits are shorter. The result is five groups of four characters.
 				text = text.Substring(0, 20);
-				text = text.Substring(0, 4) + ResourceStrings.StringLookup.eh1msj65w(7788) + text.Substring(4, 4) + ResourceStrings.StringLookup.eh1msj65w(7794) + text.Substring(8, 4) + ResourceStrings.StringLookup.eh1msj65w(7800) + text.Substring(12, 4) + ResourceStrings.StringLookup.eh1msj65w(7806) + text.Substring(16, 4);
+				text = text.Substring(0, 4) + ResourceStrings.StringLookup.GetString(7788) + text.Substring(4, 4) + ResourceStrings.StringLookup.GetString(7794) + text.Substring(8, 4) + ResourceStrings.StringLookup.GetString(7800) + text.Substring(12, 4) + ResourceStrings.StringLookup.GetString(7806) + text.Substring(16, 4);
 				return text;
 			}
 		}

@@ -26,7 +26,7 @@ namespace RsaPaddingSuite
 				Codec.HardwareInfo result = new Codec.HardwareInfo();
 				// The third AddValue argument is "" for every row in all three sections.
 				Codec.HardwareEntry entry = new Codec.HardwareEntry(ResourceStrings.StringLookup.GetString(12772));
-				entry.AddValue(ResourceStrings.StringLookup.GetString(12808), this.IsActive.ToString(), "");
+				entry.AddValue(ResourceStrings.StringLookup.GetString(12808), this.IsEnabled.ToString(), "");
 				entry.AddValue(ResourceStrings.StringLookup.GetString(12870), this.Debug.ToString(), "");
 				entry.AddValue(ResourceStrings.StringLookup.GetString(12926), this.IsProtected.ToString(), "");
 				entry.AddValue(ResourceStrings.StringLookup.GetString(12958), this.Silent.ToString(), "");
@@ -38,7 +38,7 @@ namespace RsaPaddingSuite
 				entry.AddValue(ResourceStrings.StringLookup.GetString(13102), "", "");
 				entry.AddValue(ResourceStrings.StringLookup.GetString(13170), "", "");
 				entry.AddValue(ResourceStrings.StringLookup.GetString(13250), this.Printable.ToString(), "");
-				entry.AddValue(ResourceStrings.StringLookup.GetString(13292), this.Highlighted.ToString(), "");
+				entry.AddValue(ResourceStrings.StringLookup.GetString(13292), this.Centered.ToString(), "");
 				entry.AddValue(ResourceStrings.StringLookup.GetString(13332), this.Encrypted.ToString(), "");
 				entry.AddValue(ResourceStrings.StringLookup.GetString(13376), this.Signed.ToString(), "");
 				entry.AddValue(ResourceStrings.StringLookup.GetString(13414), this.Hidden.ToString(), "");
@@ -78,7 +78,7 @@ namespace RsaPaddingSuite
 				entry.AddValue(ResourceStrings.StringLookup.GetString(15176), this.BackupPath.ToString(), "");
 				entry.AddValue(ResourceStrings.StringLookup.GetString(15244), this.TempPath.ToString(), "");
 				entry.AddValue(ResourceStrings.StringLookup.GetString(15294), this.Scaled.ToString(), "");
-				entry.AddValue(ResourceStrings.StringLookup.GetString(15354), this.Grouped.ToString(), "");
+				entry.AddValue(ResourceStrings.StringLookup.GetString(15354), this.Shaded.ToString(), "");
 				// There are three ways to write the license key. With e set, the key's encrypted
 				// bytes are each formatted and joined with no separator. With e clear and o set,
 				// the compressed form is used. With both clear, the key's ToString() is used.

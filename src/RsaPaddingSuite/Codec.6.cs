@@ -24,28 +24,28 @@ namespace RsaPaddingSuite
                 {
                     b64key += Key.ToBytes()[i].ToString(ResourceStrings.StringLookup.GetString(18720));
                 }
-                settings.SetValue(ResourceStrings.StringLookup.GetString(18728), b64key, "");
-                settings.SetValue(ResourceStrings.StringLookup.GetString(18750), IsPaused.ToString(), "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(18728), b64key, "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(18750), IsPaused.ToString(), "");
                 // The date is written as year, month and day back to back with no separators, so
                 // their order here fixes how the value reads back.
-                settings.SetValue(ResourceStrings.StringLookup.GetString(18792), IssueDate.Year.ToString(ResourceStrings.StringLookup.GetString(18852)) + IssueDate.Month.ToString(ResourceStrings.StringLookup.GetString(18860)) + IssueDate.Day.ToString(ResourceStrings.StringLookup.GetString(18868)), "");
-                settings.SetValue(ResourceStrings.StringLookup.GetString(18876), IsBlocked.ToString(), "");
-                settings.SetValue(ResourceStrings.StringLookup.GetString(18926), IsRegistered.ToString(), "");
-                settings.SetValue(ResourceStrings.StringLookup.GetString(18964), IsTrialAllowed.ToString(), "");
-                settings.SetValue(ResourceStrings.StringLookup.GetString(19002), ShowOptions.ToString(), "");
-                settings.SetValue(ResourceStrings.StringLookup.GetString(19044), ShowReminder.ToString(), "");
-                settings.SetValue(ResourceStrings.StringLookup.GetString(19082), IsTrial.ToString(), "");
-                settings.SetValue(ResourceStrings.StringLookup.GetString(19136), Mode.ToString(), "");
-                settings.SetValue(ResourceStrings.StringLookup.GetString(19186), Level.ToString(), "");
-                settings.SetValue(ResourceStrings.StringLookup.GetString(19236), IsOffline.ToString(), "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(18792), IssueDate.Year.ToString(ResourceStrings.StringLookup.GetString(18852)) + IssueDate.Month.ToString(ResourceStrings.StringLookup.GetString(18860)) + IssueDate.Day.ToString(ResourceStrings.StringLookup.GetString(18868)), "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(18876), IsBlocked.ToString(), "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(18926), IsRegistered.ToString(), "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(18964), IsTrialAllowed.ToString(), "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(19002), IsActivationAllowed.ToString(), "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(19044), ShowReminder.ToString(), "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(19082), IsTrial.ToString(), "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(19136), Mode.ToString(), "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(19186), Level.ToString(), "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(19236), IsOffline.ToString(), "");
                 // Side effect: each call to ToNode replaces KeyBytes with the bytes of a newly
                 // constructed LicenseKey, and those bytes are what gets stored.
                 KeyBytes = new LicenseKey().ToBytes();
-                settings.SetValue(ResourceStrings.StringLookup.GetString(19298), Convert.ToBase64String(KeyBytes), "");
-                settings.SetValue(ResourceStrings.StringLookup.GetString(19346), UseDefaultKey.ToString(), "");
-                settings.SetValue(ResourceStrings.StringLookup.GetString(19418), IsLocked.ToString(), "");
-                settings.SetValue(ResourceStrings.StringLookup.GetString(19498), MaxRuns.ToString(), "");
-                settings.SetValue(ResourceStrings.StringLookup.GetString(19546), GraceDays.ToString(), "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(19298), Convert.ToBase64String(KeyBytes), "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(19346), UseDefaultKey.ToString(), "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(19418), IsLocked.ToString(), "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(19498), MaxRuns.ToString(), "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(19546), GraceDays.ToString(), "");
                 // The whole Document is serialized, each byte is formatted with one format string,
                 // and the result is stored as a single string value inside this entry.
                 MemoryStream stream = new MemoryStream();
@@ -59,8 +59,8 @@ namespace RsaPaddingSuite
                 }
                 writer.Close();
                 stream.Close();
-                settings.SetValue(ResourceStrings.StringLookup.GetString(19612), documentHex, "");
-                settings.SetValue(ResourceStrings.StringLookup.GetString(19652), Message, "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(19612), documentHex, "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(19652), Message, "");
                 string custom = "";
                 // Each key and value goes through two replacements before being joined with
                 // separators. An empty Properties gives an empty string, and a null Value throws
@@ -72,7 +72,7 @@ namespace RsaPaddingSuite
                 // This replacement runs over the whole joined string, including the separators
                 // added above.
                 custom = custom.Replace(ResourceStrings.StringLookup.GetString(19796), ResourceStrings.StringLookup.GetString(19802));
-                settings.SetValue(ResourceStrings.StringLookup.GetString(19808), custom, "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(19808), custom, "");
                 document.GetRoot().AddChild(settings);
                 return document;
             }
@@ -140,8 +140,8 @@ namespace RsaPaddingSuite
                 byte[] signature = LicenseKey.Sign(Key.GetSigningKey(), data);
                 HardwareInfo document = new HardwareInfo();
                 HardwareEntry entry = new HardwareEntry(ResourceStrings.StringLookup.GetString(19866));
-                entry.SetValue(ResourceStrings.StringLookup.GetString(19914), Convert.ToBase64String(data), "");
-                entry.SetValue(ResourceStrings.StringLookup.GetString(19944), Convert.ToBase64String(signature), "");
+                entry.AddValue(ResourceStrings.StringLookup.GetString(19914), Convert.ToBase64String(data), "");
+                entry.AddValue(ResourceStrings.StringLookup.GetString(19944), Convert.ToBase64String(signature), "");
                 document.GetRoot().AddChild(entry);
                 MemoryStream stream = new MemoryStream();
                 StreamWriter writer = new StreamWriter(stream);
@@ -180,8 +180,8 @@ namespace RsaPaddingSuite
             {
                 HardwareInfo document = new HardwareInfo();
                 HardwareEntry entry = new HardwareEntry(ResourceStrings.StringLookup.GetString(19982));
-                entry.SetValue(ResourceStrings.StringLookup.GetString(20030), Convert.ToBase64String(data), "");
-                entry.SetValue(ResourceStrings.StringLookup.GetString(20060), Convert.ToBase64String(Salt), "");
+                entry.AddValue(ResourceStrings.StringLookup.GetString(20030), Convert.ToBase64String(data), "");
+                entry.AddValue(ResourceStrings.StringLookup.GetString(20060), Convert.ToBase64String(Salt), "");
                 document.GetRoot().AddChild(entry);
                 MemoryStream stream = new MemoryStream();
                 StreamWriter writer = new StreamWriter(stream);
@@ -194,7 +194,7 @@ namespace RsaPaddingSuite
             public void ExportFile(string path)
             {
                 // If Check(256) is not true, the method returns silently and writes no file.
-                if (ResourceStrings.StringLookup.Check(256) != true)
+                if (ResourceStrings.StringLookup.IsFlagSet(256) != true)
                 {
                     return;
                 }
@@ -206,8 +206,8 @@ namespace RsaPaddingSuite
                     byte[] signature = LicenseKey.Sign(Key.GetSigningKey(), data);
                     HardwareInfo document = new HardwareInfo();
                     HardwareEntry entry = new HardwareEntry(ResourceStrings.StringLookup.GetString(20098));
-                    entry.SetValue(ResourceStrings.StringLookup.GetString(20146), Convert.ToBase64String(data), "");
-                    entry.SetValue(ResourceStrings.StringLookup.GetString(20176), Convert.ToBase64String(signature), "");
+                    entry.AddValue(ResourceStrings.StringLookup.GetString(20146), Convert.ToBase64String(data), "");
+                    entry.AddValue(ResourceStrings.StringLookup.GetString(20176), Convert.ToBase64String(signature), "");
                     document.GetRoot().AddChild(entry);
                     MemoryStream stream = new MemoryStream();
                     StreamWriter writer = new StreamWriter(stream);
@@ -296,7 +296,7 @@ namespace RsaPaddingSuite
             {
                 // When Check(260) is true, the method returns before any path is rewritten, so
                 // nothing is written and no state changes.
-                if (ResourceStrings.StringLookup.Check(260) == true)
+                if (ResourceStrings.StringLookup.IsFlagSet(260) == true)
                 {
                     return;
                 }

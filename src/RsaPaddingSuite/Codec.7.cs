@@ -131,7 +131,7 @@ namespace RsaPaddingSuite
 			{
 				// When this check is true, nothing is read and every field keeps its previous
 				// value.
-				if (ResourceStrings.StringLookup.IsSuppressed(268))
+				if (ResourceStrings.StringLookup.IsFlagSet(268))
 				{
 					return;
 				}
@@ -334,7 +334,7 @@ namespace RsaPaddingSuite
 				}
 				else
 				{
-					this.KeyBytes = new Codec.LicenseKey().GetDefaultKeyBytes();
+					this.KeyBytes = new Codec.LicenseKey().ToBytes();
 				}
 				try
 				{
@@ -448,9 +448,9 @@ namespace RsaPaddingSuite
 				MemoryStream memoryStream = new MemoryStream();
 				memoryStream.Write(e, 0, e.Length);
 				Codec codec = new Codec();
-				// Decode reads the encoded bytes written above. Its output is copied into a second
+				// DecryptStream reads the encoded bytes written above. Its output is copied into a second
 				// stream and rewound before being parsed as a document.
-				byte[] array = codec.Decode(memoryStream, true);
+				byte[] array = codec.DecryptStream(memoryStream, true);
 				MemoryStream memoryStream2 = new MemoryStream(array.Length);
 				memoryStream2.Position = 0L;
 				memoryStream2.Write(array, 0, array.Length);
@@ -466,7 +466,7 @@ namespace RsaPaddingSuite
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public void LoadFromFile(string e)
 			{
-				if (ResourceStrings.StringLookup.IsSuppressed(272))
+				if (ResourceStrings.StringLookup.IsFlagSet(272))
 				{
 					FileStream fileStream = new FileStream(e, FileMode.Open, FileAccess.Read);
 					fileStream.Position = 0L;
@@ -477,7 +477,7 @@ namespace RsaPaddingSuite
 					MemoryStream memoryStream = new MemoryStream();
 					memoryStream.Write(buffer, 0, buffer.Length);
 					Codec codec = new Codec();
-					byte[] array2 = codec.Decode(memoryStream, true);
+					byte[] array2 = codec.DecryptStream(memoryStream, true);
 					MemoryStream memoryStream2 = new MemoryStream(array2.Length);
 					memoryStream2.Position = 0L;
 					memoryStream2.Write(array2, 0, array2.Length);
@@ -518,7 +518,7 @@ namespace RsaPaddingSuite
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public void LoadFromBuffer(byte[] e)
 			{
-				if (ResourceStrings.StringLookup.IsSuppressed(276))
+				if (ResourceStrings.StringLookup.IsFlagSet(276))
 				{
 					return;
 				}
@@ -526,7 +526,7 @@ namespace RsaPaddingSuite
 				MemoryStream memoryStream = new MemoryStream();
 				memoryStream.Write(buffer, 0, buffer.Length);
 				Codec codec = new Codec();
-				byte[] array = codec.Decode(memoryStream, true);
+				byte[] array = codec.DecryptStream(memoryStream, true);
 				MemoryStream memoryStream2 = new MemoryStream(array.Length);
 				memoryStream2.Position = 0L;
 				memoryStream2.Write(array, 0, array.Length);
@@ -541,7 +541,7 @@ namespace RsaPaddingSuite
 			{
 				// All reading happens only when this check is true. Otherwise the call changes
 				// nothing, IsProtected included.
-				if (ResourceStrings.StringLookup.IsSuppressed(280))
+				if (ResourceStrings.StringLookup.IsFlagSet(280))
 				{
 					// In protected mode the outer document wraps a payload and its signature. Only
 					// a payload that verifies against s's key is read.
@@ -550,7 +550,7 @@ namespace RsaPaddingSuite
 						MemoryStream memoryStream = new MemoryStream();
 						memoryStream.Write(e, 0, e.Length);
 						Codec codec = new Codec();
-						byte[] array = codec.Decode(memoryStream, true);
+						byte[] array = codec.DecryptStream(memoryStream, true);
 						MemoryStream memoryStream2 = new MemoryStream(array.Length);
 						memoryStream2.Position = 0L;
 						memoryStream2.Write(array, 0, array.Length);
@@ -587,7 +587,7 @@ namespace RsaPaddingSuite
 					MemoryStream memoryStream3 = new MemoryStream();
 					memoryStream3.Write(e, 0, e.Length);
 					Codec codec2 = new Codec();
-					byte[] array4 = codec2.Decode(memoryStream3, true);
+					byte[] array4 = codec2.DecryptStream(memoryStream3, true);
 					MemoryStream memoryStream4 = new MemoryStream(array4.Length);
 					memoryStream4.Position = 0L;
 					memoryStream4.Write(array4, 0, array4.Length);
@@ -605,7 +605,7 @@ namespace RsaPaddingSuite
 				MemoryStream memoryStream = new MemoryStream();
 				memoryStream.Write(e, 0, e.Length);
 				Codec codec = new Codec();
-				byte[] array = codec.Decode(memoryStream, true);
+				byte[] array = codec.DecryptStream(memoryStream, true);
 				MemoryStream memoryStream2 = new MemoryStream(array.Length);
 				memoryStream2.Position = 0L;
 				memoryStream2.Write(array, 0, array.Length);
@@ -673,11 +673,11 @@ namespace RsaPaddingSuite
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public void InitFromPath(string e)
 			{
-				if (ResourceStrings.StringLookup.IsSuppressed(284))
+				if (ResourceStrings.StringLookup.IsFlagSet(284))
 				{
 					return;
 				}
-				// Here the path is passed straight to HardwareInfo with no Decode step, so the
+				// Here the path is passed straight to HardwareInfo with no DecryptStream step, so the
 				// file is expected to be unencoded. The same path is then used as the base for
 				// resolving the stored paths.
 				this.ApplyDocument(new Codec.HardwareInfo(e));
@@ -707,59 +707,7 @@ namespace RsaPaddingSuite
 				}
 			}
 
-			public bool IsProtected;
-
-			public string DataPath;
-
-			public string ConfigPath;
-
-			public string LogPath;
-
-			public string BackupPath;
-
-			public string TempPath;
-
-			internal Codec.LicenseKey Key;
-
-			public string ApplicationPath;
-
-			public bool IsRegistered;
-
-			public bool IsTrialAllowed;
-
 			public bool IsActivationAllowed;
-
-			public bool ShowReminder;
-
-			public int MaxRuns;
-
-			public int GraceDays;
-
-			public bool IsOffline;
-
-			public bool UseDefaultKey;
-
-			public byte[] KeyBytes;
-
-			public bool IsLocked;
-
-			public bool IsBlocked;
-
-			public Codec.HardwareInfo Document;
-
-			public string Message;
-
-			public bool IsPaused;
-
-			public DateTime IssueDate;
-
-			public bool IsTrial;
-
-			public LicenseTypes.LicenseMode Mode;
-
-			public int Level;
-
-			public Hashtable Properties;
 		}
 	}
 }

@@ -60,10 +60,10 @@ namespace RsaPaddingSuite{
 			secondaryKey="";
 			primaryIv="";
 			secondaryIv="";
-			primaryKey=ResourceStrings.StringLookup.Get(3078);
-			primaryIv=ResourceStrings.StringLookup.Get(3146);
-			secondaryKey=ResourceStrings.StringLookup.Get(3182);
-			secondaryIv=ResourceStrings.StringLookup.Get(3250);
+			primaryKey=ResourceStrings.StringLookup.GetString(3078);
+			primaryIv=ResourceStrings.StringLookup.GetString(3146);
+			secondaryKey=ResourceStrings.StringLookup.GetString(3182);
+			secondaryIv=ResourceStrings.StringLookup.GetString(3250);
 		}
 		#endregion
 		#region Methods
@@ -139,7 +139,7 @@ namespace RsaPaddingSuite{
 				output.Close();
 				crypto.Close();
 				return result;
-			}catch(Exception ex){try{System.Windows.Forms.MessageBox.Show(ResourceStrings.StringLookup.Get(3286)+step.ToString()+ResourceStrings.StringLookup.Get(3324)+ex.ToString());}catch{}}
+			}catch(Exception ex){try{System.Windows.Forms.MessageBox.Show(ResourceStrings.StringLookup.GetString(3286)+step.ToString()+ResourceStrings.StringLookup.GetString(3324)+ex.ToString());}catch{}}
 			byte[] empty=new byte[1];
 			return empty;
 		}
@@ -161,7 +161,7 @@ namespace RsaPaddingSuite{
 				output.Close();
 				crypto.Close();
 				return result;
-			}catch(Exception ex){try{System.Windows.Forms.MessageBox.Show(ResourceStrings.StringLookup.Get(3330)+step.ToString()+ResourceStrings.StringLookup.Get(3368)+ex.ToString());}catch{}}
+			}catch(Exception ex){try{System.Windows.Forms.MessageBox.Show(ResourceStrings.StringLookup.GetString(3330)+step.ToString()+ResourceStrings.StringLookup.GetString(3368)+ex.ToString());}catch{}}
 			byte[] empty=new byte[1];
 			return empty;
 		}
@@ -195,7 +195,7 @@ namespace RsaPaddingSuite{
 				output.Close();
 				crypto.Close();
 				return result;
-			}catch(Exception ex){try{System.Windows.Forms.MessageBox.Show(ResourceStrings.StringLookup.Get(3374)+step.ToString()+ResourceStrings.StringLookup.Get(3412)+ex.ToString());}catch{}}
+			}catch(Exception ex){try{System.Windows.Forms.MessageBox.Show(ResourceStrings.StringLookup.GetString(3374)+step.ToString()+ResourceStrings.StringLookup.GetString(3412)+ex.ToString());}catch{}}
 			byte[] empty=new byte[1];
 			return empty;
 		}
@@ -224,7 +224,7 @@ namespace RsaPaddingSuite{
 				output.Close();
 				crypto.Close();
 				return result;
-			}catch(Exception ex){try{System.Windows.Forms.MessageBox.Show(ResourceStrings.StringLookup.Get(3418)+step.ToString()+ResourceStrings.StringLookup.Get(3456)+ex.ToString());}catch{}}
+			}catch(Exception ex){try{System.Windows.Forms.MessageBox.Show(ResourceStrings.StringLookup.GetString(3418)+step.ToString()+ResourceStrings.StringLookup.GetString(3456)+ex.ToString());}catch{}}
 			byte[] empty=new byte[1];
 			return empty;
 		}
@@ -386,37 +386,37 @@ namespace RsaPaddingSuite{
 		[MethodImplAttribute(MethodImplOptions.NoInlining)]
 		public byte[] BuildHardwareReport(){
 			Codec.HardwareInfo view=new Codec.HardwareInfo();
-			ManagementClass mc=new ManagementClass(ResourceStrings.StringLookup.Get(3462));
+			ManagementClass mc=new ManagementClass(ResourceStrings.StringLookup.GetString(3462));
 			ManagementObjectCollection moc=mc.GetInstances();
 			foreach(ManagementObject mo in moc){
-				Codec.HardwareEntry row=new Codec.HardwareEntry(ResourceStrings.StringLookup.Get(3486));
-				if(mo.Properties[ResourceStrings.StringLookup.Get(3498)].Value!=null){row.AddValue(ResourceStrings.StringLookup.Get(3526),mo.Properties[ResourceStrings.StringLookup.Get(3554)].Value.ToString(),"");}else{row.AddValue(ResourceStrings.StringLookup.Get(3582),"","");}
-				if(mo.Properties[ResourceStrings.StringLookup.Get(3610)].Value!=null){row.AddValue(ResourceStrings.StringLookup.Get(3628),mo.Properties[ResourceStrings.StringLookup.Get(3646)].Value.ToString(),"");}else{row.AddValue(ResourceStrings.StringLookup.Get(3664),"","");}
-				if(mo.Properties[ResourceStrings.StringLookup.Get(3682)].Value!=null){row.AddValue(ResourceStrings.StringLookup.Get(3720),mo.Properties[ResourceStrings.StringLookup.Get(3758)].Value.ToString(),"");}else{row.AddValue(ResourceStrings.StringLookup.Get(3796),"","");}
+				Codec.HardwareEntry row=new Codec.HardwareEntry(ResourceStrings.StringLookup.GetString(3486));
+				if(mo.Properties[ResourceStrings.StringLookup.GetString(3498)].Value!=null){row.AddValue(ResourceStrings.StringLookup.GetString(3526),mo.Properties[ResourceStrings.StringLookup.GetString(3554)].Value.ToString(),"");}else{row.AddValue(ResourceStrings.StringLookup.GetString(3582),"","");}
+				if(mo.Properties[ResourceStrings.StringLookup.GetString(3610)].Value!=null){row.AddValue(ResourceStrings.StringLookup.GetString(3628),mo.Properties[ResourceStrings.StringLookup.GetString(3646)].Value.ToString(),"");}else{row.AddValue(ResourceStrings.StringLookup.GetString(3664),"","");}
+				if(mo.Properties[ResourceStrings.StringLookup.GetString(3682)].Value!=null){row.AddValue(ResourceStrings.StringLookup.GetString(3720),mo.Properties[ResourceStrings.StringLookup.GetString(3758)].Value.ToString(),"");}else{row.AddValue(ResourceStrings.StringLookup.GetString(3796),"","");}
 				view.GetEntries().Add(row);
 				break;
 			}
-			mc=new ManagementClass(ResourceStrings.StringLookup.Get(3834));
+			mc=new ManagementClass(ResourceStrings.StringLookup.GetString(3834));
 			moc=mc.GetInstances();
 			foreach(ManagementObject mo in moc){
-				Codec.HardwareEntry row=new Codec.HardwareEntry(ResourceStrings.StringLookup.Get(3868));
-				if(mo.Properties[ResourceStrings.StringLookup.Get(3882)].Value!=null){row.AddValue(ResourceStrings.StringLookup.Get(3910),mo.Properties[ResourceStrings.StringLookup.Get(3938)].Value.ToString(),"");}else{row.AddValue(ResourceStrings.StringLookup.Get(3966),"","");}
+				Codec.HardwareEntry row=new Codec.HardwareEntry(ResourceStrings.StringLookup.GetString(3868));
+				if(mo.Properties[ResourceStrings.StringLookup.GetString(3882)].Value!=null){row.AddValue(ResourceStrings.StringLookup.GetString(3910),mo.Properties[ResourceStrings.StringLookup.GetString(3938)].Value.ToString(),"");}else{row.AddValue(ResourceStrings.StringLookup.GetString(3966),"","");}
 				view.GetEntries().Add(row);
 				break;
 			}
-			mc=new ManagementClass(ResourceStrings.StringLookup.Get(3994));
+			mc=new ManagementClass(ResourceStrings.StringLookup.GetString(3994));
 			moc=mc.GetInstances();
 			foreach(ManagementObject mo in moc){
-				Codec.HardwareEntry row=new Codec.HardwareEntry(ResourceStrings.StringLookup.Get(4028));
-				if(mo.Properties[ResourceStrings.StringLookup.Get(4050)].Value!=null){row.AddValue(ResourceStrings.StringLookup.Get(4078),mo.Properties[ResourceStrings.StringLookup.Get(4106)].Value.ToString(),"");}else{row.AddValue(ResourceStrings.StringLookup.Get(4134),"","");}
-				if(mo.Properties[ResourceStrings.StringLookup.Get(4162)].Value!=null){row.AddValue(ResourceStrings.StringLookup.Get(4174),mo.Properties[ResourceStrings.StringLookup.Get(4186)].Value.ToString(),"");}else{row.AddValue(ResourceStrings.StringLookup.Get(4198),"","");}
-				if(mo.Properties[ResourceStrings.StringLookup.Get(4210)].Value!=null){row.AddValue(ResourceStrings.StringLookup.Get(4236),mo.Properties[ResourceStrings.StringLookup.Get(4262)].Value.ToString(),"");}else{row.AddValue(ResourceStrings.StringLookup.Get(4288),"","");}
+				Codec.HardwareEntry row=new Codec.HardwareEntry(ResourceStrings.StringLookup.GetString(4028));
+				if(mo.Properties[ResourceStrings.StringLookup.GetString(4050)].Value!=null){row.AddValue(ResourceStrings.StringLookup.GetString(4078),mo.Properties[ResourceStrings.StringLookup.GetString(4106)].Value.ToString(),"");}else{row.AddValue(ResourceStrings.StringLookup.GetString(4134),"","");}
+				if(mo.Properties[ResourceStrings.StringLookup.GetString(4162)].Value!=null){row.AddValue(ResourceStrings.StringLookup.GetString(4174),mo.Properties[ResourceStrings.StringLookup.GetString(4186)].Value.ToString(),"");}else{row.AddValue(ResourceStrings.StringLookup.GetString(4198),"","");}
+				if(mo.Properties[ResourceStrings.StringLookup.GetString(4210)].Value!=null){row.AddValue(ResourceStrings.StringLookup.GetString(4236),mo.Properties[ResourceStrings.StringLookup.GetString(4262)].Value.ToString(),"");}else{row.AddValue(ResourceStrings.StringLookup.GetString(4288),"","");}
 				view.GetEntries().Add(row);
 				break;
 			}
 			using(MemoryStream ms=new System.IO.MemoryStream()){
 				using(StreamWriter sw=new StreamWriter(ms)){
-					view.WriteTo(sw);
+					view.Save(sw);
 					return ms.ToArray();
 				}
 			}
@@ -469,15 +469,15 @@ namespace RsaPaddingSuite{
 				sout=GetProcessorId2();
 			}
 			if(includeDrive){
-				if(sout.Length>0){sout=sout+ResourceStrings.StringLookup.Get(4314);}
+				if(sout.Length>0){sout=sout+ResourceStrings.StringLookup.GetString(4314);}
 				sout=sout+GetDriveSerial();
 			}
 			if(includeCombined){
-				if(sout.Length>0){sout=sout+ResourceStrings.StringLookup.Get(4320);}
+				if(sout.Length>0){sout=sout+ResourceStrings.StringLookup.GetString(4320);}
 				sout=sout+GetCombinedId();
 			}
 			if(includeBoard){
-				if(sout.Length>0){sout=sout+ResourceStrings.StringLookup.Get(4326);}
+				if(sout.Length>0){sout=sout+ResourceStrings.StringLookup.GetString(4326);}
 				sout=sout+GetBaseBoardSerial();
 			}
 			return sout;
