@@ -63,11 +63,7 @@ namespace RsaPaddingSuite
 				// The document is written to a buffer of its own, so the caller's writer and its
 				// stream stay open, with the bytes in the stream.
 				MemoryStream buffer = new MemoryStream();
-				using (IndentingWriter output = new IndentingWriter(buffer))
-				{
-					output.WriteProlog();
-					root.Write(output);
-				}
+				WriteTo(buffer);
 				writer.Flush();
 				byte[] bytes = buffer.ToArray();
 				writer.BaseStream.Write(bytes, 0, bytes.Length);
@@ -77,7 +73,14 @@ namespace RsaPaddingSuite
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public void SaveToFile(string path)
 			{
-				using (IndentingWriter output = new IndentingWriter(new FileStream(path, FileMode.Create, FileAccess.Write)))
+				WriteTo(new FileStream(path, FileMode.Create, FileAccess.Write));
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			private void WriteTo(Stream stream)
+			{
+				// Disposing the writer closes the stream.
+				using (IndentingWriter output = new IndentingWriter(stream))
 				{
 					output.WriteProlog();
 					root.Write(output);
