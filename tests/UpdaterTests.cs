@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Net;
@@ -109,7 +110,7 @@ namespace Tests
                 WriteIni(server.Url + "set/");
                 Set("sCurVer", "1.0.0.1");
                 Call("GetUpdateInfo");
-                Call("BG_GetInfo_RunWorkerCompleted", null, null);
+                Call("BG_GetInfo_RunWorkerCompleted", null, new RunWorkerCompletedEventArgs(null, null, false));
             }
             Assert.True(File.Exists(Path.Combine(dir, "updatetemp.xml")));
             Assert.Equal("1.0.0.2", Control<TextBox>("TB_NewVer").Text);
@@ -127,7 +128,7 @@ namespace Tests
                 Set("sUpdateUrl", server.Url);
                 Set("sCurVer", "1.0.0.3");
                 Call("GetUpdateInfo");
-                Call("BG_GetInfo_RunWorkerCompleted", null, null);
+                Call("BG_GetInfo_RunWorkerCompleted", null, new RunWorkerCompletedEventArgs(null, null, false));
             }
             Assert.Equal("1.0.0.2", Control<TextBox>("TB_NewVer").Text);
             Assert.NotEqual(Color.Red, Control<TextBox>("TB_NewVer").ForeColor);

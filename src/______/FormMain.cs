@@ -219,8 +219,7 @@ namespace 自动更新模块
         {
             string temp = Application.StartupPath + @"\Client.exe";
             FileInfo fi = new FileInfo(temp);
-            Assembly aa = Assembly.LoadFile(temp);
-            AssemblyName an = aa.GetName();
+            AssemblyName an = AssemblyName.GetAssemblyName(temp);
             sCurVer = an.Version.ToString();
             sCurDate = fi.CreationTime.ToString();
 
@@ -233,6 +232,10 @@ namespace 自动更新模块
         /// </summary>
         private void BG_GetInfo_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                MessageBox.Show("获取更新信息失败!\r\n" + e.Error.Message, "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
             TB_CurVer.Text = sCurVer;
             TB_CurDate.Text = sCurDate;
             TB_NewVer.Text = sNewVer;
@@ -248,7 +251,7 @@ namespace 自动更新模块
 
             try
             {
-                if (Convert.ToInt32(sNewVer.Replace(".", "")) > Convert.ToInt32(sCurVer.Replace(".", "")))
+                if (new Version(sNewVer) > new Version(sCurVer))
                 {
                     TB_NewVer.ForeColor = Color.Red;
                     TB_NewDate.ForeColor = Color.Red;
@@ -267,6 +270,10 @@ namespace 自动更新模块
             if (bUpdateStopFlag)
             {
                 TB_Info.Text += "已停止更新！\r\n";
+            }
+            else if (e.Error != null)
+            {
+                TB_Info.Text += "更新失败!\r\n" + e.Error.Message + "\r\n";
             }
             else
             {
