@@ -134,6 +134,21 @@ namespace Tests
         }
 
         [Fact]
+        public void EncryptedTextThatDoesNotDecryptIsRefusedNotReturnedAsText()
+        {
+            string path = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllBytes(path, new byte[] { 1, 2, 3, 4, 5 });
+                Assert.ThrowsAny<CryptographicException>(() => new Codec().LoadDecryptedText(path));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void DocumentReadsBackEntriesAndValuesInOrder()
         {
             Codec.HardwareInfo document = new Codec.HardwareInfo();

@@ -179,13 +179,13 @@ namespace RsaPaddingSuite
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public void CopyTo(Array array, int index)
 			{
-				hashtable.CopyTo(array, index);
+				entries.CopyTo(array, index);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public void CopyEntriesTo(DictionaryEntry[] array, int index)
 			{
-				hashtable.CopyTo(array, index);
+				entries.CopyTo(array, index);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]

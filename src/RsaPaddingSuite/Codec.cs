@@ -84,7 +84,7 @@ namespace RsaPaddingSuite{
 			System.IO.MemoryStream buffer=new System.IO.MemoryStream();
 			buffer.Write(data,0,data.Length);
 			byte[] encrypted=EncryptStream(buffer,true);
-			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(path)));
 			System.IO.FileStream file=new System.IO.FileStream(path,System.IO.FileMode.Create,System.IO.FileAccess.ReadWrite);
 			file.Write(encrypted,0,encrypted.Length);
 			file.Close();
@@ -139,9 +139,7 @@ namespace RsaPaddingSuite{
 				output.Close();
 				crypto.Close();
 				return result;
-			}catch(Exception ex){try{System.Windows.Forms.MessageBox.Show(ResourceStrings.StringLookup.GetString(3286)+step.ToString()+ResourceStrings.StringLookup.GetString(3324)+ex.ToString());}catch{}}
-			byte[] empty=new byte[1];
-			return empty;
+			}catch(Exception ex){try{System.Windows.Forms.MessageBox.Show(ResourceStrings.StringLookup.GetString(3286)+step.ToString()+ResourceStrings.StringLookup.GetString(3324)+ex.ToString());}catch{}throw;}
 		}
 		[MethodImplAttribute(MethodImplOptions.NoInlining)]
 		public byte[] EncryptBytes(byte[] data,byte[] iv,byte[] key){
@@ -161,9 +159,7 @@ namespace RsaPaddingSuite{
 				output.Close();
 				crypto.Close();
 				return result;
-			}catch(Exception ex){try{System.Windows.Forms.MessageBox.Show(ResourceStrings.StringLookup.GetString(3330)+step.ToString()+ResourceStrings.StringLookup.GetString(3368)+ex.ToString());}catch{}}
-			byte[] empty=new byte[1];
-			return empty;
+			}catch(Exception ex){try{System.Windows.Forms.MessageBox.Show(ResourceStrings.StringLookup.GetString(3330)+step.ToString()+ResourceStrings.StringLookup.GetString(3368)+ex.ToString());}catch{}throw;}
 		}
 		[MethodImplAttribute(MethodImplOptions.NoInlining)]
 		public byte[] EncryptBuffer(byte[] data,bool useSecondary){
@@ -195,9 +191,7 @@ namespace RsaPaddingSuite{
 				output.Close();
 				crypto.Close();
 				return result;
-			}catch(Exception ex){try{System.Windows.Forms.MessageBox.Show(ResourceStrings.StringLookup.GetString(3374)+step.ToString()+ResourceStrings.StringLookup.GetString(3412)+ex.ToString());}catch{}}
-			byte[] empty=new byte[1];
-			return empty;
+			}catch(Exception ex){try{System.Windows.Forms.MessageBox.Show(ResourceStrings.StringLookup.GetString(3374)+step.ToString()+ResourceStrings.StringLookup.GetString(3412)+ex.ToString());}catch{}throw;}
 		}
 		[MethodImplAttribute(MethodImplOptions.NoInlining)]
 		public byte[] EncryptStreamWithKey(System.IO.MemoryStream input,byte[] key,bool useSecondary){
@@ -224,9 +218,7 @@ namespace RsaPaddingSuite{
 				output.Close();
 				crypto.Close();
 				return result;
-			}catch(Exception ex){try{System.Windows.Forms.MessageBox.Show(ResourceStrings.StringLookup.GetString(3418)+step.ToString()+ResourceStrings.StringLookup.GetString(3456)+ex.ToString());}catch{}}
-			byte[] empty=new byte[1];
-			return empty;
+			}catch(Exception ex){try{System.Windows.Forms.MessageBox.Show(ResourceStrings.StringLookup.GetString(3418)+step.ToString()+ResourceStrings.StringLookup.GetString(3456)+ex.ToString());}catch{}throw;}
 		}
 		[MethodImplAttribute(MethodImplOptions.NoInlining)]
 		public byte[] ReadDecryptedFile(string path,bool useSecondary){
@@ -267,9 +259,7 @@ namespace RsaPaddingSuite{
 				output.Close();
 				crypto.Close();
 				return result;
-			}catch{}
-			byte[] empty=new byte[1];
-			return empty;
+			}catch{throw;}
 		}
 		[MethodImplAttribute(MethodImplOptions.NoInlining)]
 		public byte[] DecryptStreamWithKey(System.IO.MemoryStream input,byte[] key,bool useSecondary){
@@ -295,9 +285,7 @@ namespace RsaPaddingSuite{
 				output.Close();
 				crypto.Close();
 				return result;
-			}catch{}
-			byte[] empty=new byte[1];
-			return empty;
+			}catch{throw;}
 		}
 		[MethodImplAttribute(MethodImplOptions.NoInlining)]
 		public byte[] EncryptBufferWithKey(byte[] data,byte[] key){
@@ -319,9 +307,7 @@ namespace RsaPaddingSuite{
 				output.Close();
 				crypto.Close();
 				return result;
-			}catch{}
-			byte[] empty=new byte[1];
-			return empty;
+			}catch{throw;}
 		}
 		[MethodImplAttribute(MethodImplOptions.NoInlining)]
 		public byte[] DecryptStreamWithDefaults(System.IO.MemoryStream input,byte[] key){
@@ -343,9 +329,7 @@ namespace RsaPaddingSuite{
 				output.Close();
 				crypto.Close();
 				return result;
-			}catch{}
-			byte[] empty=new byte[1];
-			return empty;
+			}catch{throw;}
 		}
 		[MethodImplAttribute(MethodImplOptions.NoInlining)]
 		public System.IO.MemoryStream DecryptToStream(System.IO.MemoryStream input,bool useSecondary){
@@ -374,7 +358,7 @@ namespace RsaPaddingSuite{
 				crypto.FlushFinalBlock();
 				output.Close();
 				crypto.Close();
-				return output;
+				return new System.IO.MemoryStream(output.ToArray());
 			}catch{}
 			return null;
 		}
