@@ -70,14 +70,5 @@ namespace RsaPaddingSuite
 				return "";
 			}
 		}
-
-		// Field types of the native records in Codec.7.cs, which nothing fills.
-		internal delegate IntPtr HandleProviderCallback();
-
-		internal delegate IntPtr CallTableCallback();
-
-		internal struct ExtentRecord
-		{
-		}
 	}
 }

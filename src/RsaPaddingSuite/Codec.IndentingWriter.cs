@@ -1,115 +1,147 @@
 using System;
-using System.Data.SqlClient;
-using System.Management;
+using System.Collections.Generic;
+using System.IO;
 using System.Runtime.CompilerServices;
-using System.Security.Cryptography;
-using System.Security.Principal;
-using System.Windows.Forms;
-using System.Xml.Serialization;
+using System.Text;
 
 namespace RsaPaddingSuite
 {
 	internal sealed partial class Codec
 	{
-		internal partial class IndentingWriter : IDisposable
+		/// <summary>
+		/// Writes XML with one element a line, indented by tabs. Values are escaped, so text with
+		/// &lt; &amp; " and | reads back unchanged; a "\n" is dropped (Sanitize).
+		/// </summary>
+		internal partial class IndentingWriter
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			protected virtual void Dispose(bool disposing)
+			internal enum WriterState
 			{
-				// e8P4LG1sa is set only after both writers are closed, so a later call does
-				// nothing, including the one from the finalizer. They are never closed twice.
-				if (!e8P4LG1sa)
+				Start,
+				Prolog,
+				// A start tag is open and takes attributes.
+				Element,
+				// Child elements follow the start tag.
+				Content,
+				// The element holds text and ends on the same line.
+				Text,
+				Closed
+			}
+
+			// The text writer and the stream under it.
+			private TextWriter et1KuB2Ug;
+
+			private Stream enZrbNqtG;
+
+			// Set once both are closed.
+			private bool e8P4LG1sa;
+
+			// Attribute values are written in quotes.
+			private bool ebCNxneW8;
+
+			private WriterState enxMWL4CH;
+
+			// The prefix that FormatNamespace declares.
+			private string ed08tsuMd;
+
+			// The indentation of the current line and the line end.
+			private StringBuilder eOjBWEon1;
+
+			private string eSDvdAV6f;
+
+			private Stack<string> openElements;
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public IndentingWriter(Stream stream)
+			{
+				enZrbNqtG = stream;
+				et1KuB2Ug = new StreamWriter(stream, new UTF8Encoding(false));
+				e8P4LG1sa = false;
+				ebCNxneW8 = true;
+				enxMWL4CH = WriterState.Start;
+				ed08tsuMd = "";
+				eOjBWEon1 = new StringBuilder();
+				eSDvdAV6f = "\r\n";
+				openElements = new Stack<string>();
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public void Dispose()
+			{
+				enxMWL4CH = WriterState.Closed;
+				Dispose(true);
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public void WriteProlog()
+			{
+				EnsureNotClosed();
+				if (enxMWL4CH != WriterState.Start)
 				{
-					et1KuB2Ug.Close();
-					enZrbNqtG.Close();
-					e8P4LG1sa = true;
-					if (disposing)
-					{
-						// Only an explicit Dispose call suppresses finalization. The finalizer
-						// passes false, and its object is already being finalized.
-						GC.SuppressFinalize(this);
-					}
+					throw new InvalidOperationException("WriteProlog");
 				}
+				WriteIndentedLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
+				enxMWL4CH = WriterState.Prolog;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			~IndentingWriter()
+			public void WriteStartElement(string name)
 			{
-				Dispose(false);
-			}
-
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			private string FormatValue(string value)
-			{
-				string result;
-				// When ebCNxneW8 is set, the quotes are added before newlines are stripped, so
-				// a\nb becomes "ab" with its quotes.
-				if (ebCNxneW8)
+				EnsureNotClosed();
+				if (enxMWL4CH == WriterState.Element)
 				{
-					result = Sanitize('"' + value + '"');
+					et1KuB2Ug.Write(">" + eSDvdAV6f);
+				}
+				WriteIndented("<" + name);
+				openElements.Push(name);
+				eOjBWEon1.Append('\t');
+				enxMWL4CH = WriterState.Element;
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public void WriteAttribute(string name, string value)
+			{
+				EnsureInElement();
+				et1KuB2Ug.Write(" " + name + "=" + FormatValue(Escape(value)));
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public void WriteValue(string text)
+			{
+				EnsureNotClosed();
+				if (enxMWL4CH == WriterState.Element)
+				{
+					et1KuB2Ug.Write(">");
+				}
+				et1KuB2Ug.Write(Sanitize(Escape(text)));
+				enxMWL4CH = WriterState.Text;
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public void WriteEndElement()
+			{
+				EnsureNotClosed();
+				string name = openElements.Pop();
+				eOjBWEon1.Length = eOjBWEon1.Length - 1;
+				if (enxMWL4CH == WriterState.Element)
+				{
+					et1KuB2Ug.Write(" />" + eSDvdAV6f);
+				}
+				else if (enxMWL4CH == WriterState.Text)
+				{
+					et1KuB2Ug.Write("</" + name + ">" + eSDvdAV6f);
 				}
 				else
 				{
-					result = Sanitize(value);
+					WriteIndentedLine("</" + name + ">");
 				}
-				return result;
+				enxMWL4CH = WriterState.Content;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			private void EnsureInElement()
+			private static string Escape(string text)
 			{
-				EnsureNotClosed();
-				switch (enxMWL4CH)
-				{
-				default:
-					return;
-				case WriterState.Start:
-				case WriterState.Prolog:
-					throw new InvalidOperationException("WriteAttribute");
-				case WriterState.Closed:
-					throw new InvalidOperationException("WriteStartElement");
-				case WriterState.Element:
-					return;
-				}
-			}
-
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			private void EnsureNotClosed()
-			{
-				if (enxMWL4CH == WriterState.Closed)
-				{
-					throw new InvalidOperationException("WriteValue");
-				}
-			}
-
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			private string FormatNamespace(string value)
-			{
-				// A null value yields an empty string rather than a declaration.
-				if (value != null)
-				{
-					return "xmlns:" + ed08tsuMd + "=" + value;
-				}
-				return "";
-			}
-
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			private void WriteIndented(string text)
-			{
-				et1KuB2Ug.Write(eOjBWEon1.ToString() + text);
-			}
-
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			private void WriteIndentedLine(string text)
-			{
-				WriteIndented(text + eSDvdAV6f);
-			}
-
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			private string Sanitize(string text)
-			{
-				// Only "\n" is removed, so a "\r" from a Windows line ending stays in the text.
-				return text.Replace("\n", "");
+				// "\r" and tabs are written as references, which XML keeps as they are.
+				return text.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;").Replace("\r", "&#xD;").Replace("\t", "&#x9;");
 			}
 		}
 	}

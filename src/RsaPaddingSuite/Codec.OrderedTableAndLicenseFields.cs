@@ -559,6 +559,28 @@ namespace RsaPaddingSuite
 			internal byte[] Salt;
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
+			public LicenseInfo()
+			{
+				DataPath = ConfigPath = LogPath = Description = Source = BackupPath = TempPath = "";
+				Footer = Header = Prefix = ApplicationPath = Separator = Label = Notes = "";
+				Caption = Subtitle = Font = Encoding = Culture = TimeZone = Template = Theme = Message = "";
+				Properties = new Hashtable();
+				Key = new LicenseKey();
+				Document = new HardwareInfo();
+				Salt = new byte[16];
+				new RNGCryptoServiceProvider().GetBytes(Salt);
+				CreatedOn = IssueDate = DateTime.Today;
+				// The same defaults that LoadSettings falls back to.
+				IsTrialAllowed = IsActivationAllowed = ShowReminder = true;
+				Mode = Layout = LicenseTypes.LicenseMode.Trial_Days;
+				Level = 1;
+				UseDefaultKey = true;
+				KeyBytes = new LicenseKey().ToBytes();
+				MaxRuns = 1;
+				GraceDays = 5;
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal void ClearKey()
 			{
 				// Clear runs only when a key is set and GetItems returns a non-null value.
