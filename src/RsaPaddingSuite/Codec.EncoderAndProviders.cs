@@ -38,10 +38,10 @@ namespace RsaPaddingSuite
 		{
 			/// <summary>
 			/// The machine GUID from the registry. A missing key or value throws, and
-			/// GetMachineGuid falls back.
+			/// Codec.GetMachineGuid falls back.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static string eMmRGo5NK()
+			internal static string GetMachineGuid()
 			{
 				using (RegistryKey key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64).OpenSubKey(@"SOFTWARE\Microsoft\Cryptography"))
 				{
@@ -57,7 +57,7 @@ namespace RsaPaddingSuite
 			/// case without separators, or "".
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static string eh1msj65w()
+			internal static string GetAdapterAddress()
 			{
 				foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces())
 				{

@@ -277,7 +277,7 @@ namespace RsaPaddingSuite
                 CachedValid4 = true;
                 try
                 {
-                    CachedValue4 = MachineGuidProvider.eMmRGo5NK();
+                    CachedValue4 = MachineGuidProvider.GetMachineGuid();
                 }
                 catch
                 {
@@ -452,7 +452,7 @@ namespace RsaPaddingSuite
                 {
                     // The provider's value is used whenever it is non-empty. WMI is queried only
                     // as a fallback.
-                    var result = Codec.SystemInfoProvider.eh1msj65w();
+                    var result = Codec.SystemInfoProvider.GetAdapterAddress();
                     if (result.Length == 0)
                     {
                         result = string.Empty;

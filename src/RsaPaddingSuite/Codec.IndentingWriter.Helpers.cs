@@ -16,13 +16,13 @@ namespace RsaPaddingSuite
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			protected virtual void Dispose(bool disposing)
 			{
-				// e8P4LG1sa is set only after both writers are closed, so a later call does
+				// disposed is set only after both writers are closed, so a later call does
 				// nothing, including the one from the finalizer. They are never closed twice.
-				if (!e8P4LG1sa)
+				if (!disposed)
 				{
-					et1KuB2Ug.Close();
-					enZrbNqtG.Close();
-					e8P4LG1sa = true;
+					writer.Close();
+					stream.Close();
+					disposed = true;
 					if (disposing)
 					{
 						// Only an explicit Dispose call suppresses finalization. The finalizer
@@ -42,9 +42,9 @@ namespace RsaPaddingSuite
 			private string FormatValue(string value)
 			{
 				string result;
-				// When ebCNxneW8 is set, the quotes are added before newlines are stripped, so
+				// When quoteValues is set, the quotes are added before newlines are stripped, so
 				// a\nb becomes "ab" with its quotes.
-				if (ebCNxneW8)
+				if (quoteValues)
 				{
 					result = Sanitize('"' + value + '"');
 				}
@@ -59,7 +59,7 @@ namespace RsaPaddingSuite
 			private void EnsureInElement()
 			{
 				EnsureNotClosed();
-				switch (enxMWL4CH)
+				switch (state)
 				{
 				default:
 					return;
@@ -76,7 +76,7 @@ namespace RsaPaddingSuite
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			private void EnsureNotClosed()
 			{
-				if (enxMWL4CH == WriterState.Closed)
+				if (state == WriterState.Closed)
 				{
 					throw new InvalidOperationException("WriteValue");
 				}
@@ -88,7 +88,7 @@ namespace RsaPaddingSuite
 				// A null value yields an empty string rather than a declaration.
 				if (value != null)
 				{
-					return "xmlns:" + ed08tsuMd + "=" + value;
+					return "xmlns:" + namespacePrefix + "=" + value;
 				}
 				return "";
 			}
@@ -96,13 +96,13 @@ namespace RsaPaddingSuite
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			private void WriteIndented(string text)
 			{
-				et1KuB2Ug.Write(eOjBWEon1.ToString() + text);
+				writer.Write(indent.ToString() + text);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			private void WriteIndentedLine(string text)
 			{
-				WriteIndented(text + eSDvdAV6f);
+				WriteIndented(text + newLine);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]

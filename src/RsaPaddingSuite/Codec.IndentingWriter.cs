@@ -28,46 +28,46 @@ namespace RsaPaddingSuite
 			}
 
 			// The text writer and the stream under it.
-			private TextWriter et1KuB2Ug;
+			private TextWriter writer;
 
-			private Stream enZrbNqtG;
+			private Stream stream;
 
 			// Set once both are closed.
-			private bool e8P4LG1sa;
+			private bool disposed;
 
 			// Attribute values are written in quotes.
-			private bool ebCNxneW8;
+			private bool quoteValues;
 
-			private WriterState enxMWL4CH;
+			private WriterState state;
 
 			// The prefix that FormatNamespace declares.
-			private string ed08tsuMd;
+			private string namespacePrefix;
 
 			// The indentation of the current line and the line end.
-			private StringBuilder eOjBWEon1;
+			private StringBuilder indent;
 
-			private string eSDvdAV6f;
+			private string newLine;
 
 			private Stack<string> openElements;
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public IndentingWriter(Stream stream)
 			{
-				enZrbNqtG = stream;
-				et1KuB2Ug = new StreamWriter(stream, new UTF8Encoding(false));
-				e8P4LG1sa = false;
-				ebCNxneW8 = true;
-				enxMWL4CH = WriterState.Start;
-				ed08tsuMd = "";
-				eOjBWEon1 = new StringBuilder();
-				eSDvdAV6f = "\r\n";
+				this.stream = stream;
+				writer = new StreamWriter(stream, new UTF8Encoding(false));
+				disposed = false;
+				quoteValues = true;
+				state = WriterState.Start;
+				namespacePrefix = "";
+				indent = new StringBuilder();
+				newLine = "\r\n";
 				openElements = new Stack<string>();
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public void Dispose()
 			{
-				enxMWL4CH = WriterState.Closed;
+				state = WriterState.Closed;
 				Dispose(true);
 			}
 
@@ -75,45 +75,45 @@ namespace RsaPaddingSuite
 			public void WriteProlog()
 			{
 				EnsureNotClosed();
-				if (enxMWL4CH != WriterState.Start)
+				if (state != WriterState.Start)
 				{
 					throw new InvalidOperationException("WriteProlog");
 				}
 				WriteIndentedLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
-				enxMWL4CH = WriterState.Prolog;
+				state = WriterState.Prolog;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public void WriteStartElement(string name)
 			{
 				EnsureNotClosed();
-				if (enxMWL4CH == WriterState.Element)
+				if (state == WriterState.Element)
 				{
-					et1KuB2Ug.Write(">" + eSDvdAV6f);
+					writer.Write(">" + newLine);
 				}
 				WriteIndented("<" + name);
 				openElements.Push(name);
-				eOjBWEon1.Append('\t');
-				enxMWL4CH = WriterState.Element;
+				indent.Append('\t');
+				state = WriterState.Element;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public void WriteAttribute(string name, string value)
 			{
 				EnsureInElement();
-				et1KuB2Ug.Write(" " + name + "=" + FormatValue(Escape(value)));
+				writer.Write(" " + name + "=" + FormatValue(Escape(value)));
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public void WriteValue(string text)
 			{
 				EnsureNotClosed();
-				if (enxMWL4CH == WriterState.Element)
+				if (state == WriterState.Element)
 				{
-					et1KuB2Ug.Write(">");
+					writer.Write(">");
 				}
-				et1KuB2Ug.Write(Sanitize(Escape(text)));
-				enxMWL4CH = WriterState.Text;
+				writer.Write(Sanitize(Escape(text)));
+				state = WriterState.Text;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -121,20 +121,20 @@ namespace RsaPaddingSuite
 			{
 				EnsureNotClosed();
 				string name = openElements.Pop();
-				eOjBWEon1.Length = eOjBWEon1.Length - 1;
-				if (enxMWL4CH == WriterState.Element)
+				indent.Length = indent.Length - 1;
+				if (state == WriterState.Element)
 				{
-					et1KuB2Ug.Write(" />" + eSDvdAV6f);
+					writer.Write(" />" + newLine);
 				}
-				else if (enxMWL4CH == WriterState.Text)
+				else if (state == WriterState.Text)
 				{
-					et1KuB2Ug.Write("</" + name + ">" + eSDvdAV6f);
+					writer.Write("</" + name + ">" + newLine);
 				}
 				else
 				{
 					WriteIndentedLine("</" + name + ">");
 				}
-				enxMWL4CH = WriterState.Content;
+				state = WriterState.Content;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
