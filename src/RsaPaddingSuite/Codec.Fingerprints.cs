@@ -530,19 +530,19 @@ namespace RsaPaddingSuite
         /// trace. Different flag sets can therefore give the same string.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static string BuildFingerprintV1(bool e, bool o, bool s, bool t)
+        internal static string BuildFingerprintV1(bool includeMachineGuid, bool includeDrive, bool includeCombined, bool includeBoard)
         {
             // When the check with argument 24 returns true, the fingerprint is an empty string and
             // no hardware is read.
             if (ResourceStrings.StringLookup.IsFlagSet(24)) { return ""; }
             {
                 var result = "";
-                if (e)
+                if (includeMachineGuid)
                 {
                     result = GetMachineGuid();
                 }
 
-                if (o)
+                if (includeDrive)
                 {
                     // The separator depends on the text so far, not on the next part. An empty
                     // drive serial after a GUID still leaves a trailing separator.
@@ -551,14 +551,14 @@ namespace RsaPaddingSuite
                     result += GetDriveSerial();
                 }
 
-                if (s)
+                if (includeCombined)
                 {
                     if (result.Length > 0)
                         result += ResourceStrings.StringLookup.GetString(4338);
                     result += GetCombinedId();
                 }
 
-                if (!t) return result;
+                if (!includeBoard) return result;
                 if (result.Length > 0)
                     result += ResourceStrings.StringLookup.GetString(4344);
                 result += GetBaseBoardSerial();
@@ -571,31 +571,31 @@ namespace RsaPaddingSuite
         /// rule as BuildFingerprintV1.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static string BuildFingerprintV2(bool e, bool o, bool s, bool t)
+        internal static string BuildFingerprintV2(bool includeProcessor, bool includeAdapter, bool includeMachineId, bool includeMachineGuid)
         {
             if (ResourceStrings.StringLookup.IsFlagSet(28)) { return ""; }
             {
                 var result = "";
-                if (e)
+                if (includeProcessor)
                 {
                     result = GetProcessorId2();
                 }
 
-                if (o)
+                if (includeAdapter)
                 {
                     if (result.Length > 0)
                         result += ResourceStrings.StringLookup.GetString(4350);
                     result += GetNetworkAdapterId();
                 }
 
-                if (s)
+                if (includeMachineId)
                 {
                     if (result.Length > 0)
                         result += ResourceStrings.StringLookup.GetString(4356);
                     result += BuildMachineId();
                 }
 
-                if (!t) return result;
+                if (!includeMachineGuid) return result;
                 if (result.Length > 0)
                     result += ResourceStrings.StringLookup.GetString(4362);
                 result += GetMachineGuid();
@@ -608,31 +608,31 @@ namespace RsaPaddingSuite
         /// the machine GUID.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static string BuildFingerprintV3(bool e, bool o, bool s, bool t)
+        internal static string BuildFingerprintV3(bool includeProcessor, bool includeAdapter, bool includeMachineId, bool includeDisk)
         {
             if (ResourceStrings.StringLookup.IsFlagSet(32)) { return ""; }
             {
                 var result = "";
-                if (e)
+                if (includeProcessor)
                 {
                     result = GetProcessorId2();
                 }
 
-                if (o)
+                if (includeAdapter)
                 {
                     if (result.Length > 0)
                         result += ResourceStrings.StringLookup.GetString(4368);
                     result += GetNetworkAdapterId();
                 }
 
-                if (s)
+                if (includeMachineId)
                 {
                     if (result.Length > 0)
                         result += ResourceStrings.StringLookup.GetString(4374);
                     result += BuildMachineId();
                 }
 
-                if (!t) return result;
+                if (!includeDisk) return result;
                 if (result.Length > 0)
                     result += ResourceStrings.StringLookup.GetString(4380);
                 result += ReadDiskPnpKey();
@@ -647,7 +647,7 @@ namespace RsaPaddingSuite
         /// this produces.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static string BuildHashedFingerprintV1(bool e, bool o, bool s, bool t)
+        internal static string BuildHashedFingerprintV1(bool includeProcessor, bool includeAdapter, bool includeMachineId, bool includeDisk)
         {
             if (ResourceStrings.StringLookup.IsFlagSet(36)) { return ""; }
             {
@@ -657,7 +657,7 @@ namespace RsaPaddingSuite
                 // method.
                 RSACryptoServiceProvider.UseMachineKeyStore = true;
                 var mD5CryptoServiceProvider = new MD5CryptoServiceProvider();
-                if (e)
+                if (includeProcessor)
                 {
                     // Encoding.Unicode gives UTF-16LE, so "AB" hashes as the four bytes 41 00 42
                     // 00. Only bytes 3 and 11 of the 16-byte MD5 digest go into the output, each
@@ -671,7 +671,7 @@ namespace RsaPaddingSuite
                     result = ResourceStrings.StringLookup.GetString(4408);
                 }
 
-                if (o)
+                if (includeAdapter)
                 {
                     var array2 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(GetNetworkAdapterId()));
                     result += array2[3].ToString(ResourceStrings.StringLookup.GetString(4422));
@@ -687,7 +687,7 @@ namespace RsaPaddingSuite
                     result = result + array3[7].ToString(ResourceStrings.StringLookup.GetString(4452)) + ResourceStrings.StringLookup.GetString(4460);
                 }
 
-                if (s)
+                if (includeMachineId)
                 {
                     var array4 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(BuildMachineId()));
                     result += array4[3].ToString(ResourceStrings.StringLookup.GetString(4466));
@@ -700,7 +700,7 @@ namespace RsaPaddingSuite
                     result = result + array5[14].ToString(ResourceStrings.StringLookup.GetString(4496)) + ResourceStrings.StringLookup.GetString(4504);
                 }
 
-                if (t)
+                if (includeDisk)
                 {
                     var array6 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(ReadSecondaryDiskPnpKey()));
                     result += array6[3].ToString(ResourceStrings.StringLookup.GetString(4510));
@@ -725,17 +725,17 @@ namespace RsaPaddingSuite
         /// <summary>
         /// Same layout and byte positions as BuildHashedFingerprintV1. The only difference is that
         /// the fourth slot hashes ReadMacAddress instead of ReadSecondaryDiskPnpKey, so the two
-        /// never agree when t is set.
+        /// never agree when includeMacAddress is set.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static string BuildHashedFingerprintV2(bool e, bool o, bool s, bool t)
+        internal static string BuildHashedFingerprintV2(bool includeProcessor, bool includeAdapter, bool includeMachineId, bool includeMacAddress)
         {
             if (ResourceStrings.StringLookup.IsFlagSet(40)) { return ""; }
             {
                 var text = "";
                 RSACryptoServiceProvider.UseMachineKeyStore = true;
                 var mD5CryptoServiceProvider = new MD5CryptoServiceProvider();
-                if (e)
+                if (includeProcessor)
                 {
                     var array = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(GetProcessorId2()));
                     text += array[3].ToString(ResourceStrings.StringLookup.GetString(4570));
@@ -746,7 +746,7 @@ namespace RsaPaddingSuite
                     text = ResourceStrings.StringLookup.GetString(4592);
                 }
 
-                if (o)
+                if (includeAdapter)
                 {
                     var array2 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(GetNetworkAdapterId()));
                     text += array2[3].ToString(ResourceStrings.StringLookup.GetString(4606));
@@ -759,7 +759,7 @@ namespace RsaPaddingSuite
                     text = text + array3[7].ToString(ResourceStrings.StringLookup.GetString(4636)) + ResourceStrings.StringLookup.GetString(4644);
                 }
 
-                if (s)
+                if (includeMachineId)
                 {
                     var array4 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(BuildMachineId()));
                     text += array4[3].ToString(ResourceStrings.StringLookup.GetString(4650));
@@ -772,7 +772,7 @@ namespace RsaPaddingSuite
                     text = text + array5[14].ToString(ResourceStrings.StringLookup.GetString(4680)) + ResourceStrings.StringLookup.GetString(4688);
                 }
 
-                if (t)
+                if (includeMacAddress)
                 {
                     var array6 = mD5CryptoServiceProvider.ComputeHash(Encoding.Unicode.GetBytes(ReadMacAddress()));
                     text += array6[3].ToString(ResourceStrings.StringLookup.GetString(4694));

@@ -537,7 +537,7 @@ namespace RsaPaddingSuite
 			internal static bool IsFallbackDisabled;
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static string ComputeKeyDefault(bool encrypt, bool ver, bool mac, bool m2)
+			internal static string ComputeKeyDefault(bool first, bool second, bool third, bool fourth)
 			{
 				string text = default;
 				byte[] array;
@@ -546,7 +546,7 @@ namespace RsaPaddingSuite
 				int num2;
 				if (!ResourceStrings.StringLookup.IsFlagSet(56))
 				{
-					text = Codec.BuildFingerprintV1(encrypt, ver, mac, m2);
+					text = Codec.BuildFingerprintV1(first, second, third, fourth);
 					array = Codec.ComputeSha256Bytes(text);
 					Codec.Encoder.Reset();
 					array2 = Codec.Encoder.Encode(text);
@@ -571,7 +571,7 @@ namespace RsaPaddingSuite
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static string ComputeKeyAlt(bool encrypt, bool ver, bool mac, bool m2)
+			internal static string ComputeKeyAlt(bool first, bool second, bool third, bool fourth)
 			{
 				string text = default;
 				byte[] array;
@@ -580,7 +580,7 @@ namespace RsaPaddingSuite
 				int num2;
 				if (!ResourceStrings.StringLookup.IsFlagSet(60))
 				{
-					text = Codec.BuildFingerprintV2(encrypt, ver, mac, m2);
+					text = Codec.BuildFingerprintV2(first, second, third, fourth);
 					array = Codec.ComputeSha256Bytes(text);
 					Codec.Encoder.Reset();
 					array2 = Codec.Encoder.Encode(text);
@@ -602,7 +602,7 @@ namespace RsaPaddingSuite
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static string ComputeKeyThird(bool encrypt, bool ver, bool mac, bool m2)
+			internal static string ComputeKeyThird(bool first, bool second, bool third, bool fourth)
 			{
 				string text = default;
 				byte[] array;
@@ -611,7 +611,7 @@ namespace RsaPaddingSuite
 				int num2;
 				if (!ResourceStrings.StringLookup.IsFlagSet(64))
 				{
-					text = Codec.BuildFingerprintV3(encrypt, ver, mac, m2);
+					text = Codec.BuildFingerprintV3(first, second, third, fourth);
 					array = Codec.ComputeSha256Bytes(text);
 					Codec.Encoder.Reset();
 					array2 = Codec.Encoder.Encode(text);
@@ -633,19 +633,19 @@ namespace RsaPaddingSuite
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static string ComputeKeyDirect(bool encrypt, bool ver, bool mac, bool m2)
+			internal static string ComputeKeyDirect(bool first, bool second, bool third, bool fourth)
 			{
-				return Codec.BuildHashedFingerprintV1(encrypt, ver, mac, m2);
+				return Codec.BuildHashedFingerprintV1(first, second, third, fourth);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static string ComputeKeyFromBytes(bool encrypt, bool ver, bool mac, bool m2)
+			internal static string ComputeKeyFromBytes(bool first, bool second, bool third, bool fourth)
 			{
-				return Codec.BuildHashedFingerprintV2(encrypt, ver, mac, m2);
+				return Codec.BuildHashedFingerprintV2(first, second, third, fourth);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static string ComputeKeyAlternate(bool encrypt, bool ver, bool mac, bool m2)
+			internal static string ComputeKeyAlternate(bool first, bool second, bool third, bool fourth)
 			{
 				string text = default;
 				byte[] array;
@@ -654,7 +654,7 @@ namespace RsaPaddingSuite
 				int num2;
 				if (!ResourceStrings.StringLookup.IsFlagSet(68))
 				{
-					text = Codec.BuildFingerprintV1(encrypt, ver, mac, m2);
+					text = Codec.BuildFingerprintV1(first, second, third, fourth);
 					array = Codec.ComputeReversedSha256(text);
 					Codec.Encoder.Reset();
 					array2 = Codec.Encoder.Encode(text);
