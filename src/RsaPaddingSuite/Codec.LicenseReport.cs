@@ -20,8 +20,8 @@ namespace RsaPaddingSuite
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public Codec.HardwareInfo BuildReport
-			(bool e,
-			bool o)
+			(bool encryptedKey,
+			bool compressedKey)
 			{
 				Codec.HardwareInfo result = new Codec.HardwareInfo();
 				// The third AddValue argument is "" for every row in all three sections.
@@ -79,11 +79,11 @@ namespace RsaPaddingSuite
 				entry.AddValue(ResourceStrings.StringLookup.GetString(15244), this.TempPath.ToString(), "");
 				entry.AddValue(ResourceStrings.StringLookup.GetString(15294), this.Scaled.ToString(), "");
 				entry.AddValue(ResourceStrings.StringLookup.GetString(15354), this.Shaded.ToString(), "");
-				// There are three ways to write the license key. With e set, the key's encrypted
-				// bytes are each formatted and joined with no separator. With e clear and o set,
+				// There are three ways to write the license key. With encryptedKey set, the key's encrypted
+				// bytes are each formatted and joined with no separator. With it clear and compressedKey set,
 				// the compressed form is used. With both clear, the key's ToString() is used.
 				// Exactly one key row is ever added.
-				if (e)
+				if (encryptedKey)
 				{
 					string text = "";
 					// If the byte array is empty, text stays "" and the key row is still added
@@ -96,7 +96,7 @@ namespace RsaPaddingSuite
 				}
 				else
 				{
-					if (o)
+					if (compressedKey)
 					{
 						entry.AddValue(ResourceStrings.StringLookup.GetString(15424), this.Key.ToCompressedBytes(), "");
 					}

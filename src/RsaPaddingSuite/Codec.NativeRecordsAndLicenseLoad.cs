@@ -136,7 +136,7 @@ namespace RsaPaddingSuite
 		internal sealed partial class LicenseInfo
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void LoadSettings(Codec.HardwareInfo e)
+			public void LoadSettings(Codec.HardwareInfo document)
 			{
 				// When this check is true, nothing is read and every field keeps its previous
 				// value.
@@ -144,7 +144,7 @@ namespace RsaPaddingSuite
 				{
 					return;
 				}
-				Codec.HardwareEntry entry = e.GetRoot().SelectEntry(ResourceStrings.StringLookup.GetString(29712));
+				Codec.HardwareEntry entry = document.GetRoot().SelectEntry(ResourceStrings.StringLookup.GetString(29712));
 				try
 				{
 					// The flag is parsed only when one lookup is non-null and another is
@@ -452,10 +452,10 @@ namespace RsaPaddingSuite
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void LoadFromBytes(byte[] e)
+			public void LoadFromBytes(byte[] data)
 			{
 				MemoryStream memoryStream = new MemoryStream();
-				memoryStream.Write(e, 0, e.Length);
+				memoryStream.Write(data, 0, data.Length);
 				Codec codec = new Codec();
 				// DecryptStream reads the encoded bytes written above. Its output is copied into a second
 				// stream and rewound before being parsed as a document.
@@ -473,18 +473,17 @@ namespace RsaPaddingSuite
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void LoadFromFile(string e)
+			public void LoadFromFile(string path)
 			{
 				if (ResourceStrings.StringLookup.IsFlagSet(272))
 				{
-					FileStream fileStream = new FileStream(e, FileMode.Open, FileAccess.Read);
+					FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read);
 					fileStream.Position = 0L;
 					byte[] array = new byte[fileStream.Length];
 					fileStream.Read(array, 0, array.Length);
 					fileStream.Close();
-					byte[] buffer = array;
 					MemoryStream memoryStream = new MemoryStream();
-					memoryStream.Write(buffer, 0, buffer.Length);
+					memoryStream.Write(array, 0, array.Length);
 					Codec codec = new Codec();
 					byte[] array2 = codec.DecryptStream(memoryStream, true);
 					MemoryStream memoryStream2 = new MemoryStream(array2.Length);
@@ -499,39 +498,38 @@ namespace RsaPaddingSuite
 					// throws on Length.
 					if (this.ApplicationPath.Length > 0)
 					{
-						this.ApplicationPath = this.ResolvePath(e, this.ApplicationPath);
+						this.ApplicationPath = this.ResolvePath(path, this.ApplicationPath);
 					}
 					if (this.DataPath.Length > 0)
 					{
-						this.DataPath = this.ResolvePath(e, this.DataPath);
+						this.DataPath = this.ResolvePath(path, this.DataPath);
 					}
 					if (this.ConfigPath.Length > 0)
 					{
-						this.ConfigPath = this.ResolvePath(e, this.ConfigPath);
+						this.ConfigPath = this.ResolvePath(path, this.ConfigPath);
 					}
 					if (this.LogPath.Length > 0)
 					{
-						this.LogPath = this.ResolvePath(e, this.LogPath);
+						this.LogPath = this.ResolvePath(path, this.LogPath);
 					}
 					if (this.BackupPath.Length > 0)
 					{
-						this.BackupPath = this.ResolvePath(e, this.BackupPath);
+						this.BackupPath = this.ResolvePath(path, this.BackupPath);
 					}
 					if (this.TempPath.Length > 0)
 					{
-						this.TempPath = this.ResolvePath(e, this.TempPath);
+						this.TempPath = this.ResolvePath(path, this.TempPath);
 					}
 				}
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void LoadFromBuffer(byte[] e)
+			public void LoadFromBuffer(byte[] buffer)
 			{
 				if (ResourceStrings.StringLookup.IsFlagSet(276))
 				{
 					return;
 				}
-				byte[] buffer = e;
 				MemoryStream memoryStream = new MemoryStream();
 				memoryStream.Write(buffer, 0, buffer.Length);
 				Codec codec = new Codec();
@@ -540,24 +538,24 @@ namespace RsaPaddingSuite
 				memoryStream2.Position = 0L;
 				memoryStream2.Write(array, 0, array.Length);
 				memoryStream2.Position = 0L;
-				Codec.HardwareInfo e2 = new Codec.HardwareInfo(memoryStream2);
+				Codec.HardwareInfo document = new Codec.HardwareInfo(memoryStream2);
 				memoryStream2.Close();
-				this.ApplyDocument(e2);
+				this.ApplyDocument(document);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void ReadLicense(byte[] e, bool o, Codec.LicenseInfo s)
+			public void ReadLicense(byte[] data, bool isProtected, Codec.LicenseInfo signer)
 			{
 				// All reading happens only when this check is true. Otherwise the call changes
 				// nothing, IsProtected included.
 				if (ResourceStrings.StringLookup.IsFlagSet(280))
 				{
 					// In protected mode the outer document wraps a payload and its signature. Only
-					// a payload that verifies against s's key is read.
-					if (o)
+					// a payload that verifies against signer's key is read.
+					if (isProtected)
 					{
 						MemoryStream memoryStream = new MemoryStream();
-						memoryStream.Write(e, 0, e.Length);
+						memoryStream.Write(data, 0, data.Length);
 						Codec codec = new Codec();
 						byte[] array = codec.DecryptStream(memoryStream, true);
 						MemoryStream memoryStream2 = new MemoryStream(array.Length);
@@ -569,13 +567,13 @@ namespace RsaPaddingSuite
 						Codec.HardwareEntry entry = document.GetRoot().SelectEntry(ResourceStrings.StringLookup.GetString(31814));
 						// Both the payload and the signature are stored as Base64. A missing value
 						// throws, and the caller's catch resets the key.
-						byte[] array2 = Convert.FromBase64String(entry.GetValue(ResourceStrings.StringLookup.GetString(31862)));
-						byte[] array3 = Convert.FromBase64String(entry.GetValue(ResourceStrings.StringLookup.GetString(31892)));
-						if (Codec.LicenseKey.Verify(s.Key.GetItems(), array2, array3))
+						byte[] payload = Convert.FromBase64String(entry.GetValue(ResourceStrings.StringLookup.GetString(31862)));
+						byte[] signature = Convert.FromBase64String(entry.GetValue(ResourceStrings.StringLookup.GetString(31892)));
+						if (Codec.LicenseKey.Verify(signer.Key.GetItems(), payload, signature))
 						{
-							// The verified payload is read again with o set to false, so the inner
+							// The verified payload is read again with isProtected set to false, so the inner
 							// call goes straight to LoadSettings and cannot recurse a second time.
-							this.ReadLicense(array2, false, s);
+							this.ReadLicense(payload, false, signer);
 						}
 						else
 						{
@@ -590,11 +588,11 @@ namespace RsaPaddingSuite
 						}
 						// This runs after the inner call has set IsProtected to false, so
 						// IsProtected ends up true whether or not the signature matched.
-						this.IsProtected = o;
+						this.IsProtected = isProtected;
 						return;
 					}
 					MemoryStream memoryStream3 = new MemoryStream();
-					memoryStream3.Write(e, 0, e.Length);
+					memoryStream3.Write(data, 0, data.Length);
 					Codec codec2 = new Codec();
 					byte[] array4 = codec2.DecryptStream(memoryStream3, true);
 					MemoryStream memoryStream4 = new MemoryStream(array4.Length);
@@ -604,15 +602,15 @@ namespace RsaPaddingSuite
 					Codec.HardwareInfo document2 = new Codec.HardwareInfo(memoryStream4);
 					memoryStream4.Close();
 					this.LoadSettings(document2);
-					this.IsProtected = o;
+					this.IsProtected = isProtected;
 				}
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public Codec.HardwareInfo DecodeDocument(byte[] e)
+			public Codec.HardwareInfo DecodeDocument(byte[] data)
 			{
 				MemoryStream memoryStream = new MemoryStream();
-				memoryStream.Write(e, 0, e.Length);
+				memoryStream.Write(data, 0, data.Length);
 				Codec codec = new Codec();
 				byte[] array = codec.DecryptStream(memoryStream, true);
 				MemoryStream memoryStream2 = new MemoryStream(array.Length);
@@ -626,16 +624,16 @@ namespace RsaPaddingSuite
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void ReadLicenseFile(string e, bool o, Codec.LicenseInfo s)
+			public void ReadLicenseFile(string path, bool isProtected, Codec.LicenseInfo signer)
 			{
 				try
 				{
-					FileStream fileStream = new FileStream(e, FileMode.Open, FileAccess.Read);
+					FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read);
 					fileStream.Position = 0L;
 					byte[] array = new byte[fileStream.Length];
 					fileStream.Read(array, 0, array.Length);
 					fileStream.Close();
-					this.ReadLicense(array, o, s);
+					this.ReadLicense(array, isProtected, signer);
 				}
 				catch
 				{
@@ -650,11 +648,11 @@ namespace RsaPaddingSuite
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void TryReadLicense(byte[] e, bool o, Codec.LicenseInfo s)
+			public void TryReadLicense(byte[] data, bool isProtected, Codec.LicenseInfo signer)
 			{
 				try
 				{
-					this.ReadLicense(e, o, s);
+					this.ReadLicense(data, isProtected, signer);
 				}
 				catch
 				{
@@ -669,9 +667,9 @@ namespace RsaPaddingSuite
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public Codec.HardwareInfo OpenDocument(string e)
+			public Codec.HardwareInfo OpenDocument(string path)
 			{
-				FileStream fileStream = new FileStream(e, FileMode.Open, FileAccess.Read);
+				FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read);
 				fileStream.Position = 0L;
 				byte[] array = new byte[fileStream.Length];
 				fileStream.Read(array, 0, array.Length);
@@ -680,7 +678,7 @@ namespace RsaPaddingSuite
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void InitFromPath(string e)
+			public void InitFromPath(string path)
 			{
 				if (ResourceStrings.StringLookup.IsFlagSet(284))
 				{
@@ -689,30 +687,30 @@ namespace RsaPaddingSuite
 				// Here the path is passed straight to HardwareInfo with no DecryptStream step, so the
 				// file is expected to be unencoded. The same path is then used as the base for
 				// resolving the stored paths.
-				this.ApplyDocument(new Codec.HardwareInfo(e));
+				this.ApplyDocument(new Codec.HardwareInfo(path));
 				if (this.ApplicationPath.Length > 0)
 				{
-					this.ApplicationPath = this.ResolvePath(e, this.ApplicationPath);
+					this.ApplicationPath = this.ResolvePath(path, this.ApplicationPath);
 				}
 				if (this.DataPath.Length > 0)
 				{
-					this.DataPath = this.ResolvePath(e, this.DataPath);
+					this.DataPath = this.ResolvePath(path, this.DataPath);
 				}
 				if (this.ConfigPath.Length > 0)
 				{
-					this.ConfigPath = this.ResolvePath(e, this.ConfigPath);
+					this.ConfigPath = this.ResolvePath(path, this.ConfigPath);
 				}
 				if (this.LogPath.Length > 0)
 				{
-					this.LogPath = this.ResolvePath(e, this.LogPath);
+					this.LogPath = this.ResolvePath(path, this.LogPath);
 				}
 				if (this.BackupPath.Length > 0)
 				{
-					this.BackupPath = this.ResolvePath(e, this.BackupPath);
+					this.BackupPath = this.ResolvePath(path, this.BackupPath);
 				}
 				if (this.TempPath.Length > 0)
 				{
-					this.TempPath = this.ResolvePath(e, this.TempPath);
+					this.TempPath = this.ResolvePath(path, this.TempPath);
 				}
 			}
 
@@ -721,9 +719,9 @@ namespace RsaPaddingSuite
 			/// that is missing or does not parse leaves its field as it was.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void ApplyDocument(Codec.HardwareInfo e)
+			public void ApplyDocument(Codec.HardwareInfo document)
 			{
-				Codec.HardwareEntry entry = e.GetRoot().SelectEntry(ResourceStrings.StringLookup.GetString(12772));
+				Codec.HardwareEntry entry = document.GetRoot().SelectEntry(ResourceStrings.StringLookup.GetString(12772));
 				ReadRow(entry, 12808, bool.Parse, ref IsEnabled);
 				ReadRow(entry, 12870, bool.Parse, ref Debug);
 				ReadRow(entry, 12926, bool.Parse, ref IsProtected);
@@ -795,7 +793,7 @@ namespace RsaPaddingSuite
 				{
 				}
 				ReadRow(entry, 15708, bool.Parse, ref Logged);
-				entry = e.GetRoot().SelectEntry(ResourceStrings.StringLookup.GetString(15772));
+				entry = document.GetRoot().SelectEntry(ResourceStrings.StringLookup.GetString(15772));
 				ReadRow(entry, 15802, bool.Parse, ref Justified);
 				ReadRow(entry, 15852, bool.Parse, ref Collapsed);
 				ReadRow(entry, 15902, bool.Parse, ref Wrapped);
@@ -832,7 +830,7 @@ namespace RsaPaddingSuite
 				ReadRow(entry, 17866, Convert.ToInt32, ref Level);
 				ReadRow(entry, 17916, bool.Parse, ref IsPaused);
 				ReadRow(entry, 17980, ParseDate, ref IssueDate);
-				entry = e.GetRoot().SelectEntry(ResourceStrings.StringLookup.GetString(18054));
+				entry = document.GetRoot().SelectEntry(ResourceStrings.StringLookup.GetString(18054));
 				ReadRow(entry, 18072, ParseText, ref Caption);
 				ReadRow(entry, 18106, ParseText, ref Subtitle);
 				ReadRow(entry, 18148, ParseText, ref Font);
