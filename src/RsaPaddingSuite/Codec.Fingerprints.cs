@@ -25,7 +25,6 @@ namespace RsaPaddingSuite
                 try
                 {
                     var result = string.Empty;
-                    _ = string.Empty;
                     var managementClass = new ManagementClass(ResourceStrings.StringLookup.GetString(4754));
                     var instances = managementClass.GetInstances();
                     foreach (ManagementObject item in instances)
@@ -122,7 +121,6 @@ namespace RsaPaddingSuite
                 try
                 {
                     var result = string.Empty;
-                    _ = string.Empty;
                     var managementClass = new ManagementClass(ResourceStrings.StringLookup.GetString(5114));
                     var instances = managementClass.GetInstances();
                     foreach (ManagementObject item in instances)
@@ -299,7 +297,6 @@ namespace RsaPaddingSuite
                 try
                 {
                     var result = string.Empty;
-                    _ = string.Empty;
                     var managementClass = new ManagementClass(ResourceStrings.StringLookup.GetString(5920));
                     var instances = managementClass.GetInstances();
                     foreach (ManagementObject item in instances)

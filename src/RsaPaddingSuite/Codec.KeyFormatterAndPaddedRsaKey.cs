@@ -99,10 +99,10 @@ namespace RsaPaddingSuite
 
             public static System.Drawing.Color DigitsToColor(string digits)
             {
-                return System.Drawing.Color.FromArgb((int)
+                return System.Drawing.Color.FromArgb(
                    Convert.ToByte(digits.Substring(0, 3)),
-                   (int)Convert.ToByte(digits.Substring(3, 3)),
-                   (int)Convert.ToByte(digits.Substring(6, 3)));
+                   Convert.ToByte(digits.Substring(3, 3)),
+                   Convert.ToByte(digits.Substring(6, 3)));
             }
 
             public static void DrawIconOrigin(System.Drawing.Icon icon, System.Drawing.Graphics graphics)
@@ -186,7 +186,7 @@ namespace RsaPaddingSuite
             public override void FromXmlString(string xmlString)
             {
                 System.IO.StringReader sr = new System.IO.StringReader(xmlString);
-                System.Xml.XmlTextReader reader = new System.Xml.XmlTextReader((System.IO.TextReader)sr);
+                System.Xml.XmlTextReader reader = new System.Xml.XmlTextReader(sr);
                 reader.XmlResolver = null;
                 modulus = exponent = primeP = primeQ = exponentP = exponentQ = inverseQ = privateExponent = null;
 
@@ -278,8 +278,8 @@ namespace RsaPaddingSuite
 
                 temp = temp.ModPow(exponent, modulus);
 
-                byte[] _outp = temp.GetBytes();
-                return ArrayAdvance_Copier(_outp, keySizeBytes);
+                byte[] output = temp.GetBytes();
+                return AlignRight(output, keySizeBytes);
             }
 
             /// <summary>
@@ -299,8 +299,8 @@ namespace RsaPaddingSuite
 
                 temp = temp.ModPow(privateExponent, modulus);
 
-                byte[] _outp = temp.GetBytes();
-                return ArrayAdvance_Copier(_outp, keySizeBytes);
+                byte[] output = temp.GetBytes();
+                return AlignRight(output, keySizeBytes);
             }
 
             public bool IsValidKey()
@@ -316,7 +316,7 @@ namespace RsaPaddingSuite
                 return true;
             }
 
-            public byte[] PadForEncryption(byte[] rgb, bool f)
+            public byte[] PadForEncryption(byte[] rgb, bool fOAEP)
             {
                 int cbData = 0, cbPS = 0;
                 byte[] ed = null, ps = null;
@@ -324,7 +324,7 @@ namespace RsaPaddingSuite
                 if (ResourceStrings.StringLookup.IsFlagSet(88)) { }
                 else
                 {
-                    if (f == true)
+                    if (fOAEP == true)
                         throw new ArgumentException(ResourceStrings.StringLookup.GetString(8444));
                     cbData = rgb.Length;
                     cbPS = keySizeBytes - 3 - cbData;
@@ -332,7 +332,7 @@ namespace RsaPaddingSuite
                         throw new ArgumentException(ResourceStrings.StringLookup.GetString(8514));
                     ed = new byte[keySizeBytes];
                     ed[0] = 0x00;
-                    ed[1] = 0x02;
+                    ed[1] = EncryptionBlockType;
 
                     ps = new byte[cbPS];
                     RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider();
@@ -356,17 +356,17 @@ namespace RsaPaddingSuite
                 return RawPublicOperation(ed);  // second stage, encryption
             }
 
-            public byte[] UnpadFromEncryption(byte[] rgb, bool f)
+            public byte[] UnpadFromEncryption(byte[] rgb, bool fOAEP)
             {
                 byte[] decoded = null;
                 int length = 0, index = 0;
                 if (!ResourceStrings.StringLookup.IsFlagSet(92))
                 {
-                    if (f == true)
+                    if (fOAEP == true)
                         throw new ArgumentException(ResourceStrings.StringLookup.GetString(8546));
                     decoded = RawPrivateOperation(rgb);
 
-                    if (decoded[0] != 0 || decoded[1] != 0x02)
+                    if (decoded[0] != 0 || decoded[1] != EncryptionBlockType)
                         throw new ArgumentException(ResourceStrings.StringLookup.GetString(8616));
 
                     length = decoded.Length;
@@ -437,7 +437,7 @@ namespace RsaPaddingSuite
                         throw new ArgumentException(ResourceStrings.StringLookup.GetString(8916));
                     padded = new byte[keySizeBytes];
                     padded[0] = 0;
-                    padded[1] = 1;
+                    padded[1] = SignatureBlockType;
                 }
                 for (; i < cbPS; i++)
                     padded[i + 2] = 0xFF;
@@ -492,7 +492,7 @@ namespace RsaPaddingSuite
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            private static byte[] ArrayAdvance_Copier(byte[] bytes, int size)
+            private static byte[] AlignRight(byte[] bytes, int size)
             {
                 // Right-aligns the number in size bytes, with leading zeros.
                 byte[] result = new byte[size];
@@ -521,7 +521,7 @@ namespace RsaPaddingSuite
                     return false;
                 }
                 byte[] expected = new byte[keySizeBytes];
-                expected[1] = 1;
+                expected[1] = SignatureBlockType;
                 for (int i = 0; i < cbPS; i++)
                 {
                     expected[i + 2] = 0xFF;

@@ -19,12 +19,12 @@ namespace RsaPaddingSuite
             {
                 HardwareInfo document = new HardwareInfo();
                 HardwareEntry settings = new HardwareEntry(ResourceStrings.StringLookup.GetString(18684));
-                string b64key = "";
+                string keyDigits = "";
                 for (int i = 0; i < Key.ToBytes().Length; i++)
                 {
-                    b64key += Key.ToBytes()[i].ToString(ResourceStrings.StringLookup.GetString(18720));
+                    keyDigits += Key.ToBytes()[i].ToString(ResourceStrings.StringLookup.GetString(18720));
                 }
-                settings.AddValue(ResourceStrings.StringLookup.GetString(18728), b64key, "");
+                settings.AddValue(ResourceStrings.StringLookup.GetString(18728), keyDigits, "");
                 settings.AddValue(ResourceStrings.StringLookup.GetString(18750), IsPaused.ToString(), "");
                 // The date is written as year, month and day back to back with no separators, so
                 // their order here fixes how the value reads back.
@@ -193,7 +193,7 @@ namespace RsaPaddingSuite
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public void ExportFile(string path)
             {
-                // If Check(256) is not true, the method returns silently and writes no file.
+                // If IsFlagSet(256) is not true, the method returns silently and writes no file.
                 if (ResourceStrings.StringLookup.IsFlagSet(256) != true)
                 {
                     return;
@@ -294,7 +294,7 @@ namespace RsaPaddingSuite
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public void SaveRelocated(string path, bool compressed)
             {
-                // When Check(260) is true, the method returns before any path is rewritten, so
+                // When IsFlagSet(260) is true, the method returns before any path is rewritten, so
                 // nothing is written and no state changes.
                 if (ResourceStrings.StringLookup.IsFlagSet(260) == true)
                 {

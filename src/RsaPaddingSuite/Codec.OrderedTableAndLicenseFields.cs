@@ -66,14 +66,12 @@ namespace RsaPaddingSuite
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			[SpecialName]
 			public object GetValueAt(int index)
 			{
 				return ((DictionaryEntry)entries[index]).Value;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			[SpecialName]
 			public void SetValueAt(int index, object value)
 			{
 				// The key and its position are kept and only the value is replaced in both stores.
@@ -295,7 +293,6 @@ namespace RsaPaddingSuite
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			[SpecialName]
 			public DictionaryEntry GetEntry()
 			{
 				if (position < 0 || position >= entries.Count)

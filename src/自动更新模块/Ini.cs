@@ -18,7 +18,7 @@ namespace 自动更新模块
             sPath = path;
         }
 
-        public void Writue(string section, string key, string value)
+        public void WriteValue(string section, string key, string value)
         {
             WritePrivateProfileString(section, key, value, sPath);
         }
