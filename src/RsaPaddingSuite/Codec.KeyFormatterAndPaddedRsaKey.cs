@@ -16,15 +16,15 @@ namespace RsaPaddingSuite
                 else
                 {
                     cUID = Codec.BuildFingerprintV1(first, second, third, fourth);
-                    var temp1 = Codec.ComputeSha256Bytes(cUID);
+                    var sha256 = Codec.ComputeSha256Bytes(cUID);
                     Codec.Encoder.Reset();
                     var _cuid_64b = Codec.Encoder.Encode(cUID);
                     cUID = "";
 
                     for (int i = 0; i < _cuid_64b.Length; i++)
                         cUID += _cuid_64b[i].ToString(ResourceStrings.StringLookup.GetString(7812));
-                    for (int i = 0; i < temp1.Length; i++)
-                        cUID += temp1[i].ToString(ResourceStrings.StringLookup.GetString(7820));
+                    for (int i = 0; i < sha256.Length; i++)
+                        cUID += sha256[i].ToString(ResourceStrings.StringLookup.GetString(7820));
                 }
                 cUID = cUID.Substring(0, 20);
                 cUID = cUID.Substring(0, 4) + ResourceStrings.StringLookup.GetString(7828) +
@@ -42,14 +42,14 @@ namespace RsaPaddingSuite
                 else
                 {
                     cUID = Codec.BuildFingerprintV2(first, second, third, fourth);
-                    var temp1 = Codec.ComputeSha256Bytes(cUID);
+                    var sha256 = Codec.ComputeSha256Bytes(cUID);
                     Codec.Encoder.Reset();
                     var _cuid_64b = Codec.Encoder.Encode(cUID);
                     cUID = "";
                     for (int i = 0; i < _cuid_64b.Length; i++)
                         cUID += _cuid_64b[i].ToString(ResourceStrings.StringLookup.GetString(7852));
-                    for (int i = 0; i < temp1.Length; i++)
-                        cUID += temp1[i].ToString(ResourceStrings.StringLookup.GetString(7860));
+                    for (int i = 0; i < sha256.Length; i++)
+                        cUID += sha256[i].ToString(ResourceStrings.StringLookup.GetString(7860));
                 }
                 cUID = cUID.Substring(0, 20);
                 cUID = cUID.Substring(0, 4) + ResourceStrings.StringLookup.GetString(7868) +
@@ -67,15 +67,15 @@ namespace RsaPaddingSuite
                 else
                 {
                     cUID = Codec.BuildFingerprintV3(first, second, third, fourth);
-                    var temp1 = Codec.ComputeSha256Bytes(cUID);
+                    var sha256 = Codec.ComputeSha256Bytes(cUID);
                     Codec.Encoder.Reset();
                     var _cuid_64b = Codec.Encoder.Encode(cUID);
                     cUID = "";
 
                     for (int i = 0; i < _cuid_64b.Length; i++)
                         cUID += _cuid_64b[i].ToString(ResourceStrings.StringLookup.GetString(7892));
-                    for (int i = 0; i < temp1.Length; i++)
-                        cUID += temp1[i].ToString(ResourceStrings.StringLookup.GetString(7900));
+                    for (int i = 0; i < sha256.Length; i++)
+                        cUID += sha256[i].ToString(ResourceStrings.StringLookup.GetString(7900));
                 }
                 cUID = cUID.Substring(0, 20);
                 cUID = cUID.Substring(0, 4) + ResourceStrings.StringLookup.GetString(7908) +
@@ -117,14 +117,14 @@ namespace RsaPaddingSuite
                 try
                 {
                     string UID = Codec.BuildSystemInfoText(true, true, true, false);
-                    var _UID_64B_ = Codec.ComputeReversedSha256(UID);
+                    var sha256 = Codec.ComputeReversedSha256(UID);
                     Codec.Encoder.Reset();
                     var _UID_64B = Codec.Encoder.Encode(UID);
                     UID = "";
                     for (int i = 0; i < _UID_64B.Length; i++)
                         UID += _UID_64B[i].ToString(ResourceStrings.StringLookup.GetString(7956));
-                    for (int i = 0; i < _UID_64B_.Length; i++)
-                        UID += _UID_64B_[i].ToString(ResourceStrings.StringLookup.GetString(7964));
+                    for (int i = 0; i < sha256.Length; i++)
+                        UID += sha256[i].ToString(ResourceStrings.StringLookup.GetString(7964));
 
                     UID = UID.Substring(0, 20);
                     UID = UID.Substring(0, 4) + ResourceStrings.StringLookup.GetString(7972) +
