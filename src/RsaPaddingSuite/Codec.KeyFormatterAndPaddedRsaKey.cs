@@ -161,7 +161,7 @@ namespace RsaPaddingSuite
             Sha1
         }
 
-        internal partial class PaddedRsaKey : System.Security.Cryptography.RSA
+        internal class PaddedRsaKey : System.Security.Cryptography.RSA
         {
             private const int SignatureBlockType = 1;
             private const int EncryptionBlockType = 2;
